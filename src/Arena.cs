@@ -78,7 +78,7 @@ public class Arena : MonoBehaviour {
         Music.LoadBattleThemes();
 
         // Set the background based on matchup or...
-        if (GameState.Mode == GameMode.VS && GameState.PlayerTwo != null && !this.overrideBackground) {
+        if (GameState.Mode == GameMode.VERSUS_MODE && GameState.PlayerTwo != null && !this.overrideBackground) {
             this.arenaHost = GameState.PlayerTwo.Type;
         } else {
 

@@ -269,7 +269,7 @@ public static class BattleFunctions {
                 if (!staleDiss) {
                     // The cast truncates toward zero. Negative additions (only blocked insults)
                     // lower the campaign subtotal.
-                    if (GameState.Mode == GameMode.CAMPAIGN_MODE && isPlayerOne) scoreSubtotal += (int)specialAddition;
+                    if (GameState.Mode == GameMode.STORY_MODE && isPlayerOne) scoreSubtotal += (int)specialAddition;
                     if (!string.IsNullOrEmpty(howCombo)) new TextPop("DISS: " + howCombo.Trim(), new Vector2(player, COMBO_ANNOUNCEMENT_HEIGHT), Color.yellow, 0.18f, 0.06f, 1f, 1f, TextPop.PopType.COMBO);
                     if (!string.IsNullOrEmpty(insultsBlocked)) new TextPop("BLOCKED: " + insultsBlocked.Trim(), new Vector2(player, 142.0f), Color.yellow, 0.18f, 0.06f, 1f, 1f, TextPop.PopType.FEEDBACK_RED);
                     if (isPlayerOne) P1Special += specialAddition;
@@ -361,7 +361,7 @@ public static class BattleFunctions {
         // Campaign only: on easy difficulties (modifier below -0.1) deviations snap down to fixed,
         // better values. Snapping also drops the sign. For example, at -0.4, a deviation of -0.2
         // becomes 0.14, which rates GREAT.
-        if(GameState.Mode == GameMode.CAMPAIGN_MODE) {
+        if(GameState.Mode == GameMode.STORY_MODE) {
             // The two easiest settings (-0.4 and -0.2) fall into these two bands. Normal and above
             // get no snapping.
             if (GameState.DifficultyModifier < -0.3f) {
@@ -646,7 +646,7 @@ public static class BattleFunctions {
                     if (damage >= GOOD_ENOUGH_POINTS && smallDiss < GOOD_ENOUGH_POINTS) damage = GOOD_ENOUGH_POINTS;
                     else damage = smallDiss;
                 }
-            } else if (GameState.Mode == GameMode.VERSUS_MODE || (GameState.Mode == GameMode.CAMPAIGN_MODE && isPlayerOne)) {
+            } else if (GameState.Mode == GameMode.VERSUS_MODE || (GameState.Mode == GameMode.STORY_MODE && isPlayerOne)) {
                 if (dissPoints / dissInputs >= GOOD_ENOUGH_POINTS) damage = GOOD_ENOUGH_POINTS;
                 else damage = FLUB_POINTS;
                 UnityEngine.Debug.Log("Stale diss!");

@@ -43,7 +43,7 @@ public class Bunny : Fighter
     cellHeight = CELL_HEIGHT;
     onAnimationFrameChanged += Bunny_onAnimationFrameChanged;
     // The story-mode fighter on the left-facing side gets 0.9; every other case gets 0.8.
-    if (GameState.Mode == GameMode.STORY
+    if (GameState.Mode == GameMode.STORY_MODE
       && initialOrientation == Orientation.FACING_LEFT)
     {
       attackMod = 0.9f;
@@ -417,11 +417,11 @@ public class Bunny : Fighter
 
       // Story mode forces the Dietrich or Tatsufumi intro. Otherwise an opponent-specific intro is
       // tried on the roll of 0, and there is no mirror intro.
-      if (GameState.Mode == GameMode.STORY && currentOpponent.Type == FighterType.DTRICK)
+      if (GameState.Mode == GameMode.STORY_MODE && currentOpponent.Type == FighterType.DTRICK)
       {
         intros[0] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Intro/Dietrich");
       }
-      else if (GameState.Mode == GameMode.STORY && currentOpponent.Type == FighterType.TATSUFUMI)
+      else if (GameState.Mode == GameMode.STORY_MODE && currentOpponent.Type == FighterType.TATSUFUMI)
       {
         intros[0] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Intro/Fumi");
       }
@@ -696,7 +696,7 @@ public class Bunny : Fighter
 
     // The subtitle is keyed by the same index, so subtitle and audio tables must stay aligned.
     new Subtitle(Type,
-      Subtitle.LineType.INSULT,
+      LineType.INSULT,
       index,
       opponent.Type);
 
@@ -733,7 +733,7 @@ public class Bunny : Fighter
   {
     // In story mode the opponent-specific line is used when the roll is not 3. An opponent type
     // outside the switch plays whatever currentQuote already holds.
-    if (GameState.Mode == GameMode.STORY
+    if (GameState.Mode == GameMode.STORY_MODE
       && Randomizer.RandomInt(0, 3) != 3)
     {
       int index = Randomizer.RandomInt(0, 1);

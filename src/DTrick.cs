@@ -289,7 +289,7 @@ public class DTrick : Fighter
 				opponent = GameState.PlayerOne;
 			}
 
-			if (GameState.Mode == GameModeType.CAMPAIGN && opponent.Type == FighterType.SERGHEI)
+			if (GameState.Mode == GameMode.STORY_MODE && opponent.Type == FighterType.SERGHEI)
 			{
 				// The campaign Serghei intro is a conversation. Line 12 plays now, and its
 				// response, line 13, is kept separately for PlayIntroHack to play later.
@@ -297,11 +297,11 @@ public class DTrick : Fighter
 				introResponseSerghei = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Dietrich/Intro/numbered/" + INTRO_CONVERSATION_RESPONSE_SERGEY.ToString());
 				introResponseSerghei.setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
 			}
-			else if (GameState.Mode == GameModeType.CAMPAIGN && opponent.Type == FighterType.FULANA)
+			else if (GameState.Mode == GameMode.STORY_MODE && opponent.Type == FighterType.FULANA)
 			{
 				intros[0] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Dietrich/Intro/numbered/" + INTRO_CONVERSATION_FULANA.ToString());
 			}
-			else if (GameState.Mode == GameModeType.CAMPAIGN && opponent.Type == FighterType.STAG)
+			else if (GameState.Mode == GameMode.STORY_MODE && opponent.Type == FighterType.STAG)
 			{
 				intros[0] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Dietrich/Intro/numbered/" + INTRO_STAG_SOUND.ToString());
 			}
@@ -598,7 +598,7 @@ public class DTrick : Fighter
                 {
                     // In campaign match 4, the left-facing Dietrich (the mirror boss) draws from a
                     // smaller set of mirror lines than the general mirror range.
-                    if ((orientation == Orientation.FACING_LEFT) && (GameState.Mode == GameModeType.CAMPAIGN) && (GameState.MatchNumber == 4)) //if it's a mirror boss pattern
+                    if ((orientation == Orientation.FACING_LEFT) && (GameState.Mode == GameMode.STORY_MODE) && (GameState.MatchNumber == 4)) //if it's a mirror boss pattern
                     {
 						insult = Randomizer.RandomInt(0, 7, mirrorCounts);
                     }
@@ -684,7 +684,7 @@ public class DTrick : Fighter
         // The PlayerTwo check is made with a fresh roll in each branch. Outside campaign mode the
         // opponent lines play only when that branch's roll hits 3, otherwise the generic lines are
         // used.
-        if ((GameState.Mode == GameModeType.CAMPAIGN || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.BUNNY)
+        if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.BUNNY)
         {
             // Outro layout: Bunny 0 to 2, Fulana 3 to 4, Serghei 5 to 7, Tatsufumi 8 to 10, Stag
             // 11 to 12, generic wins 13 up to 18 (22 - 4), tutorial 19, losses 20 to 21.
@@ -692,25 +692,25 @@ public class DTrick : Fighter
             outro = pick;
             PlayEvent(outroSounds[outro]);
         }
-        else if ((GameState.Mode == GameModeType.CAMPAIGN || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.FULANA)
+        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.FULANA)
         {
             pick = Randomizer.RandomInt(0, 1);
             outro = OUTRO_FULANA_SOUND + pick;
             PlayEvent(outroSounds[outro]);
         }
-        else if ((GameState.Mode == GameModeType.CAMPAIGN || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.SERGHEI)
+        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.SERGHEI)
         {
             pick = Randomizer.RandomInt(0, 2);
             outro = OUTRO_SERGEY_SOUND + pick;
             PlayEvent(outroSounds[outro]);
         }
-        else if ((GameState.Mode == GameModeType.CAMPAIGN || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.STAG)
+        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.STAG)
         {
             pick = Randomizer.RandomInt(0, 1);
             outro = OUTRO_STAG_SOUND + pick;
             PlayEvent(outroSounds[outro]);
         }
-        else if ((GameState.Mode == GameModeType.CAMPAIGN || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.TATSUFUMI)
+        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.TATSUFUMI)
         {
             pick = Randomizer.RandomInt(0, 2);
             outro = OUTRO_TATSUFUMI_SOUND + pick;

@@ -10,7 +10,12 @@ using UnityEngine;
 /// speech has finished.
 /// </summary>
 public class Fighter {
-    public enum FighterType { INVALID = -1, BUNNY = 0, FULANA, SERGHEI, TATSUFUMI, DTRICK, STAG };
+    public enum FighterType { INVALID = -1, BUNNY = 0, FULANA, SERGHEI, TATSUFUMI, DTRICK, STAG, EPI, JO };
+    /// <summary>
+    /// The fighter types as ints, for switch labels on grid positions.
+    /// </summary>
+    public const int BUNNY = (int)FighterType.BUNNY, FULANA = (int)FighterType.FULANA, SERGHEI = (int)FighterType.SERGHEI,
+        TATSU = (int)FighterType.TATSUFUMI, D_TRICK = (int)FighterType.DTRICK, STAG = (int)FighterType.STAG;
     /// <summary>
     /// These name arrays are indexed by (int)FighterType, so their order must match the enum.
     /// INVALID (-1) has no entry and would throw in Name or FormalName.

@@ -25,7 +25,7 @@ public class Fulana : Fighter
         this.onAnimationFrameChanged += new Action<int>(this.Fulana_onAnimationFrameChanged);
         // In versus mode the left-facing fighter gets 0.9 and every other case gets 1.05, so the
         // two sides of a versus mirror match are not scaled the same.
-        if (GameState.Mode == GameModes.VERSUS && initialOrientation == Fighter.Orientation.FACING_LEFT)
+        if (GameState.Mode == GameMode.VERSUS_MODE && initialOrientation == Fighter.Orientation.FACING_LEFT)
         {
             this.defenseMod = 0.9f;
         }
@@ -463,7 +463,7 @@ public class Fulana : Fighter
             int index2 = Randomizer.RandomInt(0, 2);
             eventName = Fulana.introChildren[index, index2];
         }
-        else if (opponent.Type == Fighter.FighterType.DTRICK && (GameState.Mode == GameModes.VERSUS || Randomizer.RandomInt(0, 1) == 0))
+        else if (opponent.Type == Fighter.FighterType.DTRICK && (GameState.Mode == GameMode.VERSUS_MODE || Randomizer.RandomInt(0, 1) == 0))
         {
             int index3 = Randomizer.RandomInt(0, 2);
             eventName = Fulana.introDietrich[index3];

@@ -10,6 +10,35 @@ using UnityEngine.SceneManagement;
 /// to player one and player two.
 /// </summary>
 public class InputDetect : MonoBehaviour {
+    // The keys that type letters in battle, and the key that skips a voice line.
+    public const InputCode INPUT_A = InputCode.A;
+    public const InputCode INPUT_B = InputCode.B;
+    public const InputCode INPUT_C = InputCode.C;
+    public const InputCode INPUT_D = InputCode.D;
+    public const InputCode INPUT_E = InputCode.E;
+    public const InputCode INPUT_F = InputCode.F;
+    public const InputCode INPUT_G = InputCode.G;
+    public const InputCode INPUT_H = InputCode.H;
+    public const InputCode INPUT_I = InputCode.I;
+    public const InputCode INPUT_J = InputCode.J;
+    public const InputCode INPUT_K = InputCode.K;
+    public const InputCode INPUT_L = InputCode.L;
+    public const InputCode INPUT_M = InputCode.M;
+    public const InputCode INPUT_N = InputCode.N;
+    public const InputCode INPUT_O = InputCode.O;
+    public const InputCode INPUT_P = InputCode.P;
+    public const InputCode INPUT_Q = InputCode.Q;
+    public const InputCode INPUT_R = InputCode.R;
+    public const InputCode INPUT_S = InputCode.S;
+    public const InputCode INPUT_T = InputCode.T;
+    public const InputCode INPUT_U = InputCode.U;
+    public const InputCode INPUT_V = InputCode.V;
+    public const InputCode INPUT_W = InputCode.W;
+    public const InputCode INPUT_X = InputCode.X;
+    public const InputCode INPUT_Y = InputCode.Y;
+    public const InputCode INPUT_Z = InputCode.Z;
+    public const InputCode INPUT_COMMIT = InputCode.Return;
+
     private static InputDetect instance = null;
     private InputState _inputState;
 
@@ -81,7 +110,7 @@ public class InputDetect : MonoBehaviour {
 
         if (SceneManager.GetActiveScene().name == "CharacterSelect" || SceneManager.GetActiveScene().name == "BattleIntro" || SceneManager.GetActiveScene().name == "Battle")
         {
-            if (GameState.Mode == GameState.GameMode.TRAINING)
+            if (GameState.Mode == GameMode.TRAINING)
             {
                 Destroy(GameObject.Find("InputHelper"));
             }

@@ -59,7 +59,7 @@ public class Serghei : Fighter
         onBlingFrameChanged += Serghei_onBlingFrameChanged;
         // In story mode, the left-facing Serghei gets a retort multiplier of 1.3 instead of 1.2.
         // The other multipliers are the same in both branches.
-        if (GameState.Mode == GameState.GameMode.STORY && initialOrientation == Orientation.FACING_LEFT)
+        if (GameState.Mode == GameMode.STORY_MODE && initialOrientation == Orientation.FACING_LEFT)
         {
             attackMod = 0.9f;
             retortMod = 1.3f;
@@ -545,7 +545,7 @@ public class Serghei : Fighter
 
     public override void PlayIntro(Fighter opponent)
     {
-        if (GameState.Mode == GameState.GameMode.STORY && opponent.Type == FighterType.DTRICK)
+        if (GameState.Mode == GameMode.STORY_MODE && opponent.Type == FighterType.DTRICK)
         {
             currentQuote = RuntimeManager.CreateInstance(introDietrichConversation);
             PlayVoice();
@@ -604,7 +604,7 @@ public class Serghei : Fighter
     {
         // The Stag story opener always uses insult 7 and plays only once per instance. Adding 8 to
         // its count makes the weighted pick treat it as heavily used.
-        if (GameState.Mode == GameState.GameMode.STORY && opponent.Type == FighterType.STAG && haveNotDissedStag)
+        if (GameState.Mode == GameMode.STORY_MODE && opponent.Type == FighterType.STAG && haveNotDissedStag)
         {
             int i = 7;
             PlayEvent(insultSounds[i]);

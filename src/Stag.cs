@@ -55,7 +55,7 @@ public class Stag : Fighter {
 
         // Story-mode stat changes depend on the side. The left-facing Stag gets the larger attack
         // and retort multipliers.
-        if (GameState.Mode == GameMode.STORYMODE && orientation == Orientation.FACING_LEFT)
+        if (GameState.Mode == GameMode.STORY_MODE && orientation == Orientation.FACING_LEFT)
         {
             //Normal stuff
             if (GameState.DifficultyModifier < 0 && GameState.DifficultyModifier > 0.15f)
@@ -70,7 +70,7 @@ public class Stag : Fighter {
                 retortMod = 1.1f;
             }
         }
-        else if (GameState.Mode == GameMode.STORYMODE && orientation == Orientation.FACING_RIGHT)
+        else if (GameState.Mode == GameMode.STORY_MODE && orientation == Orientation.FACING_RIGHT)
         {
             // The right-facing story-mode Stag gets smaller, symmetric adjustments of 5% either
             // way.
@@ -218,13 +218,13 @@ public class Stag : Fighter {
 
             // In story mode, Tatsufumi and Fulana each get a dedicated intro instead of a random
             // one.
-            if (opponent.Type == FighterType.TATSUFUMI && GameState.Mode == GameMode.STORYMODE)
+            if (opponent.Type == FighterType.TATSUFUMI && GameState.Mode == GameMode.STORY_MODE)
             {
 
                 intros[0] = RuntimeManager.CreateInstance("event:/Fighters/Stag/Intro/IntroFumi"); //alternate dedicated quote
 
             }
-            else if (opponent.Type == FighterType.FULANA && GameState.Mode == GameMode.STORYMODE)
+            else if (opponent.Type == FighterType.FULANA && GameState.Mode == GameMode.STORY_MODE)
             {
                 intros[0] = RuntimeManager.CreateInstance("event:/Fighters/Stag/Intro/BStag_OSFulana1.2"); //alternate dedicated quote
             }
@@ -532,7 +532,7 @@ public class Stag : Fighter {
         int coin = Randomizer.RandomInt(0, OUTRO_WIN_SOUND - 1); 
 
         //Set a special dedicated outro on the last match of story mode
-        if (orientation == Orientation.FACING_LEFT && GameState.Mode == GameMode.STORYMODE && GameState.MatchNumber >= 4)
+        if (orientation == Orientation.FACING_LEFT && GameState.Mode == GameMode.STORY_MODE && GameState.MatchNumber >= 4)
             coin = 0;
         
         PlayVoice(winSounds[coin]);

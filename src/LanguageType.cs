@@ -1,0 +1,4 @@
+/// <summary>
+/// The language of a subtitle set.
+/// </summary>
+public enum LanguageType { ENGLISH }

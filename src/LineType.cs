@@ -1,0 +1,4 @@
+/// <summary>
+/// The kind of voice line a subtitle belongs to.
+/// </summary>
+public enum LineType { INSULT }

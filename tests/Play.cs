@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Drives the game as the start program does: one Game for the whole run (its log hooks are
+/// static), a fresh prefs file and a fresh set of objects for each test.
+/// </summary>
+public static class Play
+{
+    static readonly StringWriter log = new StringWriter();
+    public static readonly Player.Game Game = new Player.Game(log);
+
+    /// <summary>Clean prefs, no objects, then the scene loaded as the start program loads it.</summary>
+    public static void Start(string scene = "Title")
+    {
+        Environment.SetEnvironmentVariable("GAME_PREFS", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid() + ".txt"));
+        PlayerPrefs.Reload();
+        Host.Reset();
+        UnityEngine.Random.InitState(7);
+        log.GetStringBuilder().Clear();
+        Game.Start(scene);
+    }
+
+    public static string Log { get { return log.ToString(); } }
+
+    public static void Run(params string[] commands)
+    {
+        foreach (string c in commands) Game.Command(c);
+    }
+
+    /// <summary>Runs frames until the log shows the text (or the time runs out).</summary>
+    public static bool Until(string text, float seconds = 60)
+    {
+        for (int i = 0; i < seconds * 60 && !Log.Contains(text); i++) Game.Frames(1);
+        return Log.Contains(text);
+    }
+
+    public static bool OnScreen(string text) { return Game.ScreenTexts().Any(t => t.Contains(text)); }
+}
