@@ -23,16 +23,15 @@ namespace Player
 
         readonly TextWriter output;
         readonly object gate = new object();
-        bool beat, building;
+        bool beat;
+        HashSet<string> shown = new HashSet<string>();
 
         public Game(TextWriter output)
         {
             this.output = output;
-            foreach (var s in Scenes) Host.RegisterScene(s.Key, () => { building = true; try { s.Value(); } finally { building = false; } });
+            foreach (var s in Scenes) Host.RegisterScene(s.Key, s.Value);
             Prefabs.Register();
             Host.onSceneLoaded += n => Print("[scene] " + n);
-            TextMeshProUGUI.onTextChanged += t => { if (!building) Print("[text] " + t.gameObject.name + ": " + t.text); };
-            Toggle.onSelected += t => Print("[menu] > " + t.gameObject.name);
             RuntimeManager.onEventStarted += p => Print("[sound] " + p);
             RuntimeManager.onBeat += () => beat = true;
             PlayerPrefs.onSet += (k, v) => Print("[saved] " + k + " = " + v);
@@ -54,7 +53,17 @@ namespace Player
 
         public void Frames(int n)
         {
-            for (int i = 0; i < n && !Host.QuitRequested; i++) Host.Frame();
+            for (int i = 0; i < n && !Host.QuitRequested; i++) Frame();
+        }
+
+        /// <summary>One frame, then each text that has come on screen in it.</summary>
+        void Frame()
+        {
+            Host.Frame();
+            List<string> now = ScreenTexts();
+            foreach (string t in now)
+                if (!shown.Contains(t)) Print("[shows] " + t);
+            shown = new HashSet<string>(now);
         }
 
         public void Wait(float seconds) { Frames((int)Math.Round(seconds * 60)); }
@@ -63,7 +72,7 @@ namespace Player
         public void Beat()
         {
             beat = false;
-            for (int i = 0; i < 600 && !beat && !Host.QuitRequested; i++) Host.Frame();
+            for (int i = 0; i < 600 && !beat && !Host.QuitRequested; i++) Frame();
         }
 
         /// <summary>A key goes down on keyboard 1 or 2, and a frame runs.</summary>

@@ -280,7 +280,7 @@ public class Bunny : Fighter
         for (int i = 0; i < 8; i++)
         {
           insultSounds[i] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Battle/Fulana/" + i);
-          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
         }
         break;
       // Serghei insults
@@ -288,7 +288,7 @@ public class Bunny : Fighter
         for (int i = 0; i < 8; i++)
         {
           insultSounds[i] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Battle/Serghei/" + i);
-          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
         }
         break;
 
@@ -297,7 +297,7 @@ public class Bunny : Fighter
         for (int i = 0; i < 8; i++)
         {
           insultSounds[i] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Battle/Fumi/" + i);
-          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
         }
         break;
 
@@ -306,7 +306,7 @@ public class Bunny : Fighter
         for (int i = 0; i < 8; i++)
         {
           insultSounds[i] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Battle/Dietrich/" + i);
-          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
         }
         break;
 
@@ -315,7 +315,7 @@ public class Bunny : Fighter
         for (int i = 0; i < 8; i++)
         {
           insultSounds[i] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Battle/Stag/" + i);
-          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+          insultSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
         }
         break;
 
@@ -363,7 +363,7 @@ public class Bunny : Fighter
 
         foreach (EventInstance m in mirrorSounds)
         {
-          m.setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+          m.setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
         }
 
         events.Add(mirrorSounds);
@@ -401,7 +401,7 @@ public class Bunny : Fighter
       for (int i = 0; i < FLUB_SOUND_COUNT; i++)
       {
         flubSounds[i] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Flub/" + i);
-        flubSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+        flubSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
       }
 
       events.Add(flubSounds);
@@ -473,20 +473,20 @@ public class Bunny : Fighter
         Debug.Log("Bunny loaded general intro " + index);
       }
 
-      intros[0].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+      intros[0].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
 
       events.Add(intros);
 
       // Defeat sound
       defeatSound = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Battle/DefeatDamage");
-      defeatSound.setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+      defeatSound.setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
 
       // Lose sounds
       loseSounds = new EventInstance[3];
       for (int i = 0; i < 3; i++)
       {
         loseSounds[i] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Outro/Defeat/" + i);
-        loseSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+        loseSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
       }
 
       events.Add(loseSounds);
@@ -504,7 +504,7 @@ public class Bunny : Fighter
       victory[8] = RuntimeManager.CreateInstance("event:/Fighters/Bunny/Outro/Victory/General/Bunny_Victory_General_Line10_Take2");
       foreach (EventInstance v in victory)
       {
-        v.setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.SOUND_STOPPED);
+        v.setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
       }
       events.Add(victory);
 

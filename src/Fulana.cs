@@ -171,7 +171,7 @@ public class Fulana : Fighter
                     for (int i = 0; i < 8; i++)
                     {
                         this.insultSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsSerghei" + (i + 1));
-                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.DESTROYED);
+                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
                     }
                 }
                 break;
@@ -180,7 +180,7 @@ public class Fulana : Fighter
                     for (int i = 0; i < 8; i++)
                     {
                         this.insultSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich" + (i + 1));
-                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.DESTROYED);
+                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
                     }
                 }
                 break;
@@ -189,7 +189,7 @@ public class Fulana : Fighter
                     for (int i = 0; i < 8; i++)
                     {
                         this.insultSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsBunny" + (i + 1));
-                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.DESTROYED);
+                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
                     }
                 }
                 break;
@@ -198,7 +198,7 @@ public class Fulana : Fighter
                     for (int i = 0; i < 8; i++)
                     {
                         this.insultSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsFumi" + (i + 1));
-                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.DESTROYED);
+                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
                     }
                 }
                 break;
@@ -207,7 +207,7 @@ public class Fulana : Fighter
                     for (int i = 0; i < 8; i++)
                     {
                         this.insultSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsBStag" + (i + 1));
-                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.DESTROYED);
+                        this.insultSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
                     }
                 }
                 break;
@@ -237,7 +237,7 @@ public class Fulana : Fighter
                     this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich2");
                     foreach (FMOD.Studio.EventInstance eventInstance in this.mirrorSounds)
                     {
-                        eventInstance.setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.DESTROYED);
+                        eventInstance.setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
                     }
                     this.events.Add(this.mirrorSounds);
                 }
@@ -271,17 +271,17 @@ public class Fulana : Fighter
             for (int i = 0; i < 9; i++)
             {
                 this.damageSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Damage/Referenced/" + i);
-                this.damageSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.DESTROYED);
+                this.damageSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
             }
             this.events.Add(this.damageSounds);
             this.defeatSound = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Damage/DefeatDamage");
-            this.defeatSound.setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.DESTROYED);
+            this.defeatSound.setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
             Fulana.flubCounts = new int[4];
             this.flubSounds = new FMOD.Studio.EventInstance[4];
             for (int j = 0; j < 4; j++)
             {
                 this.flubSounds[j] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Flub/" + j);
-                this.flubSounds[j].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.DESTROYED);
+                this.flubSounds[j].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
             }
             this.events.Add(this.flubSounds);
             this.audioLoaded = true;

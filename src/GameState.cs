@@ -449,6 +449,7 @@ public static class GameState
 	{
 		// With no stored value this yields 0, not the 0.05 field initializer.
 		inputLatency = PlayerPrefs.GetFloat("Latency", 0f);
+		Sound.AudioOffset = inputLatency;
 	}
 	
 	public static float Latency
@@ -458,6 +459,7 @@ public static class GameState
 		{
 			// Any float is stored; this setter does not apply MIN_LATENCY or MAX_LATENCY.
 			inputLatency = value;
+			Sound.AudioOffset = inputLatency;
 
 			PlayerPrefs.SetFloat("Latency", inputLatency);
 			PlayerPrefs.Save();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -21,6 +22,8 @@ public static class Play
         Environment.SetEnvironmentVariable("GAME_PREFS", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid() + ".txt"));
         PlayerPrefs.Reload();
         Host.Reset();
+        // A new run: the last test may have quit the game.
+        typeof(Music).GetField("isQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         UnityEngine.Random.InitState(7);
         log.GetStringBuilder().Clear();
         Game.Start(scene);

@@ -12,7 +12,7 @@ public class TitleTests
         Play.Run("press DownArrow", "wait 0.5");
         Assert.True(Play.OnScreen("> VERSUS"));
         Play.Run("press UpArrow", "press UpArrow", "wait 1.1", "press Return", "wait 0.1");
-        Assert.Contains("[menu] > exit", Play.Log);
+        Assert.Contains("> EXIT", Play.Log);
         Assert.True(UnityEngine.Host.QuitRequested);
     }
 }

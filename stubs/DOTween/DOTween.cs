@@ -114,6 +114,8 @@ namespace DG.Tweening
 
         public static Sequence Sequence() { return Add(new Sequence()); }
 
+        internal static void Reset() { running.Clear(); }
+
         static void Update()
         {
             foreach (Tween t in running.ToList())

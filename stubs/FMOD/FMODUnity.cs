@@ -100,6 +100,13 @@ namespace FMODUnity
             onEventStarted?.Invoke(e.path);
         }
 
+        internal static void Reset()
+        {
+            playing.Clear();
+            loaded.Clear();
+            loaded.Add("Master Bank");
+        }
+
         static void Update()
         {
             foreach (EventInstance e in playing.ToList()) e.Advance(Time.unscaledDeltaTime);

@@ -86,6 +86,12 @@ namespace RavingBots.MultiInput
             if (Enum.TryParse(key.ToString(), out code)) Keyboards[keyboard - 1].down.Add(code);
         }
 
+        internal static void Release()
+        {
+            Step();
+            Step();
+        }
+
         static void Step()
         {
             foreach (Keyboard k in Keyboards)

@@ -9,21 +9,8 @@ namespace TMPro
 
     public class TextMeshProUGUI : Graphic
     {
-        string textField = "";
+        public string text = "";
         public TMP_FontAsset font;
-        /// <summary>Told each text that changes, for the start program's screen log.</summary>
-        public static event Action<TextMeshProUGUI> onTextChanged;
-
-        public string text
-        {
-            get { return textField; }
-            set
-            {
-                if (textField == value) return;
-                textField = value;
-                onTextChanged?.Invoke(this);
-            }
-        }
 
         public float alpha
         {

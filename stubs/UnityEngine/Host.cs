@@ -220,11 +220,15 @@ namespace UnityEngine
                 Call(m, "OnApplicationQuit");
         }
 
-        /// <summary>Forgets every object, timer and pending scene: a test starts from nothing.</summary>
+        /// <summary>Forgets every object, timer, tween, sound and pending scene: a test starts from nothing.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in Live()) go.destroyed = true;
+            foreach (GameObject go in Live()) Kill(go);
             objects.Clear();
+            FMODUnity.RuntimeManager.Reset();
+            DG.Tweening.DOTween.Reset();
+            Input.NextFrame();
+            RavingBots.MultiInput.InputState.Release();
             templates.Clear();
             timers.Clear();
             destroyQueue.Clear();

@@ -27,8 +27,6 @@ namespace UnityEngine.UI
     {
         bool on;
         public ToggleGroup group;
-        /// <summary>Told each toggle that turns on (the selected menu entry), for the start program's log.</summary>
-        public static event System.Action<Toggle> onSelected;
 
         public bool isOn
         {
@@ -42,7 +40,6 @@ namespace UnityEngine.UI
                     foreach (GameObject g in group.transform.Tree())
                         foreach (Toggle t in g.components.OfType<Toggle>())
                             if (t != this && t.group == group) t.on = false;
-                onSelected?.Invoke(this);
             }
         }
     }
