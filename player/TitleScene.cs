@@ -44,8 +44,11 @@ namespace Player
             Menu(t.clearConfirm, t.clearYes, t.clearNo);
             Menu(t.resolutionConfirm, t.keepCurrent, t.revertRes);
             Under(t.resolutionConfirm.transform, t.revertMsg);
-            Menu(t.accessibilityOptions, t.aAnimation, t.aSubtitles, t.aOpenDyslexic, t.aBack);
-            Under(t.accessibilityOptions.transform, t.animationLabel, t.subtitleLabel, t.dyslexicLabel);
+            // The menu has no subtitles entry: its toggle and label stay hidden.
+            Menu(t.accessibilityOptions, t.aAnimation, t.aOpenDyslexic, t.aBack);
+            Under(t.accessibilityOptions.transform, t.animationLabel, t.dyslexicLabel);
+            t.aSubtitles.gameObject.SetActive(false);
+            t.subtitleLabel.gameObject.SetActive(false);
             t.accessibilityOptions.SetActive(false);
         }
     }

@@ -24,6 +24,7 @@ public static class Play
         Host.Reset();
         // A new run: the last test may have quit the game.
         typeof(Music).GetField("isQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        TitleManager.firstVisit = true;
         UnityEngine.Random.InitState(7);
         log.GetStringBuilder().Clear();
         Game.Start(scene);

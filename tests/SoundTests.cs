@@ -6,7 +6,6 @@ public class SoundTests
     [Fact]
     public void TitleIntroMovesOnAtItsMarkersAndPressStartBlinksOnTheBeat()
     {
-        TitleManager.firstVisit = true;
         Play.Start();
         Play.Run("wait 4");
         Assert.False(Play.OnScreen("STORY"));

@@ -5,7 +5,6 @@ public class TitleTests
     [Fact]
     public void PressStartOpensTheMenuAndTheSelectionMovesToExitWhichQuits()
     {
-        TitleManager.firstVisit = true;
         Play.Start();
         Play.Run("wait 3", "press Return", "wait 2", "press Return", "wait 2");
         Assert.True(Play.OnScreen("> ARCADE"));
