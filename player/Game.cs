@@ -19,11 +19,12 @@ namespace Player
         public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action>
         {
             { "Title", TitleScene.Build },
+            { "Calibration", CalibrationScene.Build },
         };
 
         readonly TextWriter output;
         readonly object gate = new object();
-        bool beat;
+        bool beat, loaded;
         HashSet<string> shown = new HashSet<string>();
 
         public Game(TextWriter output)
@@ -31,7 +32,7 @@ namespace Player
             this.output = output;
             foreach (var s in Scenes) Host.RegisterScene(s.Key, s.Value);
             Prefabs.Register();
-            Host.onSceneLoaded += n => Print("[scene] " + n);
+            Host.onSceneLoaded += n => { loaded = true; Print("[scene] " + n); };
             RuntimeManager.onEventStarted += p => Print("[sound] " + p);
             RuntimeManager.onBeat += () => beat = true;
             PlayerPrefs.onSet += (k, v) => Print("[saved] " + k + " = " + v);
@@ -59,7 +60,9 @@ namespace Player
         /// <summary>One frame, then each text that has come on screen in it.</summary>
         void Frame()
         {
+            loaded = false;
             Host.Frame();
+            if (loaded) return;    // drawn once its scripts have started, next frame
             List<string> now = ScreenTexts();
             foreach (string t in now)
                 if (!shown.Contains(t)) Print("[shows] " + t);

@@ -1,5 +1,6 @@
 // The prefabs that the scripts load from Resources, built as the editor held them.
 using RavingBots.MultiInput;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using static Player.Placeholders;
@@ -8,6 +9,16 @@ namespace Player
 {
     public static class Prefabs
     {
+        static void Text(string path)
+        {
+            Host.RegisterPrefab(path, () =>
+            {
+                GameObject go = new GameObject(path.Substring(path.IndexOf('/') + 1));
+                go.AddComponent<TextMeshProUGUI>();
+                return go;
+            });
+        }
+
         public static void Register()
         {
             Host.RegisterPrefab("UI/Fade", () =>
@@ -16,6 +27,13 @@ namespace Player
                 f.GetComponentInChildren<CanvasGroup>().gameObject.AddComponent<Image>().color = Color.black;
                 return f.gameObject;
             });
+            // The text pops and subtitles: a text each, which their scripts fill in.
+            foreach (string folder in new[] { "UI", "OD" })
+                foreach (string pop in new[] { "GoodPop", "GreatPop", "PerfectPop", "MissPop", "P1WinPop", "P2WinPop", "ReadyPop", "ComboPop", "BlockPop", "GreenPop", "RedPop" })
+                    Text(folder + "/" + pop);
+            Text("UI/TextPop");
+            Text("Subtitles/Subtitle");
+            Text("Subtitles/DyslexicSubtitle");
             Host.RegisterPrefab("InputHelper", () =>
             {
                 GameObject go = new GameObject("InputHelper");

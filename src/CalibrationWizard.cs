@@ -135,15 +135,15 @@ public class CalibrationWizard : MonoBehaviour
       {
         deviations[beatNumber] = deviation;
 
-        if (deviation <= PERFECT_THRESHOLD)
+        if (Mathf.Abs(deviation) <= PERFECT_THRESHOLD)
         {
           Feedback(FeedbackType.PERFECT);
         }
-        else if (deviation <= GREAT_THRESHOLD)
+        else if (Mathf.Abs(deviation) <= GREAT_THRESHOLD)
         {
           Feedback(FeedbackType.GREAT);
         }
-        else if (deviation <= GOOD_THRESHOLD)
+        else if (Mathf.Abs(deviation) <= GOOD_THRESHOLD)
         {
           Feedback(FeedbackType.GOOD);
         }
@@ -179,7 +179,7 @@ public class CalibrationWizard : MonoBehaviour
           Debug.Log(string.Format("Avg Deviation is {0} with Latency {1}", avgDeviation, GameState.Latency));
           // Each round moves latency by 0.05 in the direction that cancels the average, clamped to
           // the range -3 to 3.
-          if (avgDeviation > 0)
+          if (avgDeviation < 0)
           {
             // Lower the latency a little bit to make it come sooner
             GameState.Latency = GameState.Latency - PERFECT_THRESHOLD;
