@@ -20,6 +20,9 @@ namespace Player
         {
             { "Title", TitleScene.Build },
             { "Calibration", CalibrationScene.Build },
+            { "CharacterSelect", CharacterSelectScene.Build },
+            { "BattleIntro", BattleIntroScene.Build },
+            { "Battle", BattleScene.Build },
         };
 
         readonly TextWriter output;
@@ -65,7 +68,7 @@ namespace Player
             if (loaded) return;    // drawn once its scripts have started, next frame
             List<string> now = ScreenTexts();
             foreach (string t in now)
-                if (!shown.Contains(t)) Print("[shows] " + t);
+                if (!shown.Contains(t)) Print("[shows] " + t.Replace("\n", " / "));
             shown = new HashSet<string>(now);
         }
 
@@ -124,7 +127,7 @@ namespace Player
                 case "beat": Beat(); break;
                 case "screen":
                     Print("[screen of " + SceneManager.GetActiveScene().name + "]");
-                    foreach (string s in ScreenTexts()) Print("  " + s);
+                    foreach (string s in ScreenTexts()) Print("  " + s.Replace("\n", " / "));
                     break;
                 case "quit": return false;
                 default: Print("[?] " + line); break;

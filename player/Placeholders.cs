@@ -54,8 +54,10 @@ namespace Player
         {
             foreach (FieldInfo f in Fields(c.GetType()))
             {
-                if (f.GetValue(c) != null && !(f.GetValue(c) is Array a && a.Length == 0)) continue;
-                int size = sizes.Where(s => s.field == f.Name).Select(s => s.size).DefaultIfEmpty(DEFAULT_ARRAY).First();
+                int size = sizes.Where(s => s.field == f.Name).Select(s => s.size).DefaultIfEmpty(-1).First();
+                object old = f.GetValue(c);
+                if (old != null && !(old is Array a && (a.Length == 0 || (size >= 0 && a.Length != size)))) continue;
+                if (size < 0) size = DEFAULT_ARRAY;
                 object v = Make(f.FieldType, f.Name, c.transform, size);
                 if (v != null) f.SetValue(c, v);
             }
