@@ -445,6 +445,7 @@ public class Battle : MonoBehaviour
                     break;
                 case Fighter.FighterType.TATSUFUMI:
                     RuntimeManager.UnloadBank("Tatsufumi");
+                    Tatsufumi.loadedBank = false;
                     break;
                 case Fighter.FighterType.DTRICK:
                     RuntimeManager.UnloadBank("Dietrich");
@@ -1930,6 +1931,7 @@ public class Battle : MonoBehaviour
                                             break;
                                         case Fighter.FighterType.TATSUFUMI:
                                             RuntimeManager.UnloadBank("Tatsufumi");
+                                            Tatsufumi.loadedBank = false;
                                             break;
                                         case Fighter.FighterType.DTRICK:
                                             RuntimeManager.UnloadBank("Dietrich");
@@ -1965,6 +1967,7 @@ public class Battle : MonoBehaviour
                                         break;
                                     case Fighter.FighterType.TATSUFUMI:
                                         RuntimeManager.UnloadBank("Tatsufumi");
+                                        Tatsufumi.loadedBank = false;
                                         break;
                                     case Fighter.FighterType.DTRICK:
                                         RuntimeManager.UnloadBank("Dietrich");
@@ -2069,11 +2072,10 @@ public class Battle : MonoBehaviour
                         {
                             if (key.ToString() != null)                 // Exists in enumerator
                             {
-                                if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]+$") || key == KeyCode.Space)     // Allow letters and spaces only
+                                if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]$") || key == KeyCode.Space)     // Allow letters and spaces only
                                 {
-                                    // The letter is the first character of the key's name, so
-                                    // single-letter keys give that letter.
-                                    letter = key.ToString()[0];         // First letter only
+                                    // Only single-letter key names match; Space becomes a blank initial.
+                                    letter = key == KeyCode.Space ? ' ' : key.ToString()[0];
                                 }
                             }
                         }
@@ -3095,7 +3097,7 @@ public class Battle : MonoBehaviour
 
                 beatWindow.Feedback(feedback, i);
             }
-        } else if (beatNumber >= 4 && beatNumber < totalBeats + 4 && computerInput[totalBeats - 4].targetDeviation < 0.0F 
+        } else if (beatNumber >= 4 && beatNumber < totalBeats + 4 && computerInput[beatNumber - 4].targetDeviation < 0.0F 
             && computerInput[beatNumber - 4].targetKey != '.' &&
             computerInput[beatNumber - 4].targetKey != ' ' && response[beatNumber - 4] == '.')
         {
@@ -3236,7 +3238,7 @@ public class Battle : MonoBehaviour
                 beatWindow.Feedback(feedback, i);
             }
         }
-        else if (beatNumber >= 4 && beatNumber < totalBeats + 4 && computerInput[totalBeats - 4].targetDeviation < 0.0F 
+        else if (beatNumber >= 4 && beatNumber < totalBeats + 4 && computerInput[beatNumber - 4].targetDeviation < 0.0F 
             && computerInput[beatNumber - 4].targetKey != ' ' &&
             computerInput[beatNumber - 4].targetKey != ' ' && diss[beatNumber - 4] == ' ')
         {

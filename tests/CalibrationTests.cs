@@ -26,7 +26,7 @@ public class CalibrationTests
         Play.Start("Calibration");
         Play.Run("wait 1");
         Round("0.1");
-        Assert.Equal(0.05f, GameState.Latency, 3);
+        Assert.True(System.Math.Abs(0.05f - GameState.Latency) < 0.001, Play.Log);
         Assert.Equal("Calibration", SceneManager.GetActiveScene().name);
         Round("0.1");
         Round("0.1");

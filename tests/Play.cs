@@ -44,5 +44,38 @@ public static class Play
         return Log.Contains(text);
     }
 
+    static readonly string[] insults = { "FATASS", "WANKER", "DUMBASS", "IDIOT", "DORK", "JERK", "LOSER", "MORON", "CRAPPY", "TOILET", "NERD", "BORING" };
+    static int nextInsult;
+
+    /// <summary>
+    /// Plays player one's side of the match in the scene as a player would: on each beat of an
+    /// open beat window, the next letter of an insult when dissing, the opponent's letter when
+    /// retorting. Stops when the log shows the text.
+    /// </summary>
+    public static bool Fight(string until, int maxBeats = 600)
+    {
+        string diss = "";
+        for (int n = 0; n < maxBeats && !Log.Contains(until); n++)
+        {
+            Game.Beat();
+            Battle battle = UnityEngine.Object.FindObjectOfType<Battle>();
+            if (battle == null || !battle.beatWindow.Ready) continue;
+            int slot = battle.beatNumber - 5;
+            char[] letters = (char[])typeof(Battle).GetField("diss", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(battle);
+            if (slot < 0 || slot >= letters.Length) continue;
+            char letter = ' ';
+            if (battle.battleState == BattleState.PLAYER_ONE_ACT)
+            {
+                if (slot == 0)
+                    for (diss = ""; diss.Length < letters.Length; ) diss += insults[nextInsult++ % insults.Length];
+                letter = diss[slot];
+            }
+            else if (battle.battleState == BattleState.PLAYER_ONE_REACT)
+                letter = letters[slot];
+            if (char.IsLetter(letter)) Run("press " + char.ToUpperInvariant(letter));
+        }
+        return Log.Contains(until);
+    }
+
     public static bool OnScreen(string text) { return Game.ScreenTexts().Any(t => t.Contains(text)); }
 }

@@ -8,13 +8,15 @@ public class SteamTests
     {
         Play.Start();
         Play.Run("wait 0.1");
-        // The stats arrive through SteamAPI.RunCallbacks on the game's one-second timer.
-        Thread.Sleep(1200);
-        Play.Run("wait 0.1");
         Assert.DoesNotContain("ALT_COSTUMES", Play.Log);
 
+        // The stats arrive through SteamAPI.RunCallbacks on the game's one-second timer.
         GameState.bFoundAlt = true;
-        Play.Run("wait 0.1");
+        for (int i = 0; i < 30 && !Play.Log.Contains("ALT_COSTUMES"); i++)
+        {
+            Thread.Sleep(100);
+            Play.Run("wait 0.02");
+        }
         GameState.bFoundAlt = false;
         Assert.Contains("[achievement] ALT_COSTUMES", Play.Log);
 

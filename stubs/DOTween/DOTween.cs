@@ -121,7 +121,9 @@ namespace DG.Tweening
             foreach (Tween t in running.ToList())
             {
                 if (t.nested || t.done) continue;
-                t.Step(Time.deltaTime);
+                // Like DOTween's safe mode, an exception in a callback is logged and the rest go on.
+                try { t.Step(Time.deltaTime); }
+                catch (Exception e) { Debug.LogException(e); }
             }
             running.RemoveAll(t => t.done || t.nested);
         }

@@ -134,7 +134,10 @@ namespace FMOD.Studio
 
         void Fire(EVENT_CALLBACK_TYPE type, IntPtr parameters)
         {
-            if (callback != null && (mask & type) != 0) callback(type, IntPtr.Zero, parameters);
+            if (callback == null || (mask & type) == 0) return;
+            // An exception in a callback ends that callback only, as it does under the engine.
+            try { callback(type, IntPtr.Zero, parameters); }
+            catch (Exception e) { UnityEngine.Debug.LogException(e); }
         }
 
         /// <summary>Moves the timeline on by dt seconds, firing the markers and beats it passes.</summary>

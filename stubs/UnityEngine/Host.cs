@@ -158,9 +158,15 @@ namespace UnityEngine
             foreach (var t in timers.Where(t => t.Key <= Time.time).ToList())
             {
                 timers.Remove(t);
-                t.Value();
+                try { t.Value(); }
+                catch (Exception e) { Debug.LogException(e); }
             }
-            onFrame?.Invoke();
+            if (onFrame != null)
+                foreach (Action a in onFrame.GetInvocationList())
+                {
+                    try { a(); }
+                    catch (Exception e) { Debug.LogException(e); }
+                }
             foreach (MonoBehaviour m in Running())
                 if (m.started && !m.destroyed) Call(m, "LateUpdate");
             EndOfFrame();
@@ -223,7 +229,9 @@ namespace UnityEngine
         /// <summary>Forgets every object, timer, tween, sound and pending scene: a test starts from nothing.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in Live()) Kill(go);
+            // OnDestroy may make new objects (a lazy singleton); they go too.
+            while (Live().Any())
+                foreach (GameObject go in Live()) Kill(go);
             objects.Clear();
             FMODUnity.RuntimeManager.Reset();
             DG.Tweening.DOTween.Reset();
