@@ -35,6 +35,7 @@ namespace Player
             Fill(b.gameOver, ("pointerSprite", 4));
             Set(b.gameOver, ("width", 240f), ("height", 100f), ("letterBlinkSpeed", 0.5f));
             Under(b.gameOver.menu, b.gameOver.message);
+            b.gameOver.message.text = "GAME OVER / RETRY / QUIT";
 
             Fill(b.tutorialWindow, ("tutorialStrings", 8));
             for (int i = 0; i < 8; i++) b.tutorialWindow.tutorialStrings[i] = "TUTORIAL PAGE " + (i + 1);

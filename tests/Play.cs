@@ -52,14 +52,14 @@ public static class Play
     /// open beat window, the next letter of an insult when dissing, the opponent's letter when
     /// retorting. Stops when the log shows the text.
     /// </summary>
-    public static bool Fight(string until, int maxBeats = 600)
+    public static bool Fight(string until, bool typing = true, int maxBeats = 600)
     {
         string diss = "";
         for (int n = 0; n < maxBeats && !Log.Contains(until); n++)
         {
             Game.Beat();
             Battle battle = UnityEngine.Object.FindObjectOfType<Battle>();
-            if (battle == null || !battle.beatWindow.Ready) continue;
+            if (!typing || battle == null || !battle.beatWindow.Ready) continue;
             int slot = battle.beatNumber - 5;
             char[] letters = (char[])typeof(Battle).GetField("diss", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(battle);
             if (slot < 0 || slot >= letters.Length) continue;
@@ -75,6 +75,12 @@ public static class Play
             if (char.IsLetter(letter)) Run("press " + char.ToUpperInvariant(letter));
         }
         return Log.Contains(until);
+    }
+
+    /// <summary>Pauses, turns on the cheat keys, and takes the opponent's life with F8.</summary>
+    public static void Cheat()
+    {
+        Run("press Escape", "wait 1.1", "press Backslash", "wait 0.1", "press Escape", "wait 1.1", "press F8", "wait 0.1", "press F8", "wait 0.1", "press F8");
     }
 
     public static bool OnScreen(string text) { return Game.ScreenTexts().Any(t => t.Contains(text)); }
