@@ -23,6 +23,7 @@ namespace Player
             { "CharacterSelect", CharacterSelectScene.Build },
             { "BattleIntro", BattleIntroScene.Build },
             { "Battle", BattleScene.Build },
+            { "Credits", CreditsScene.Build },
         };
 
         readonly TextWriter output;

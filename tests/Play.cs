@@ -37,11 +37,12 @@ public static class Play
         foreach (string c in commands) Game.Command(c);
     }
 
-    /// <summary>Runs frames until the log shows the text (or the time runs out).</summary>
+    /// <summary>Runs frames until the log shows the text anew (or the time runs out).</summary>
     public static bool Until(string text, float seconds = 60)
     {
-        for (int i = 0; i < seconds * 60 && !Log.Contains(text); i++) Game.Frames(1);
-        return Log.Contains(text);
+        int from = Log.Length;
+        for (int i = 0; i < seconds * 60 && Log.IndexOf(text, from) < 0; i++) Game.Frames(1);
+        return Log.IndexOf(text, from) >= 0;
     }
 
     static readonly string[] insults = { "FATASS", "WANKER", "DUMBASS", "IDIOT", "DORK", "JERK", "LOSER", "MORON", "CRAPPY", "TOILET", "NERD", "BORING" };
