@@ -32,6 +32,7 @@ public class LostMatchTests
         Play.Start("Title");
         GameState.Mode = GameMode.STORY_MODE;
         GameState.MatchNumber = 2;
+        GameState.DifficultyModifier = 0;
         GameState.PlayerOne = new Bunny(Fighter.Orientation.FACING_RIGHT);
         GameState.PlayerTwo = new Stag(Fighter.Orientation.FACING_LEFT);
         Play.Start("BattleIntro");
