@@ -24,6 +24,7 @@ namespace Player
             { "BattleIntro", BattleIntroScene.Build },
             { "Battle", BattleScene.Build },
             { "Credits", CreditsScene.Build },
+            { "Gallery", GalleryScene.Build },
         };
 
         readonly TextWriter output;

@@ -177,8 +177,16 @@ namespace UnityEngine
 
         static void EndOfFrame()
         {
-            while (destroyQueue.Count > 0)
+            // A scene that loads here may destroy some of its own objects as they wake; they go
+            // before the next frame, as the engine does.
+            while (destroyQueue.Count > 0 || sceneToLoad != null)
             {
+                if (sceneToLoad != null)
+                {
+                    string s = sceneToLoad;
+                    sceneToLoad = null;
+                    LoadScene(s);
+                }
                 List<Object> queue = destroyQueue.ToList();
                 destroyQueue.Clear();
                 foreach (Object o in queue)
@@ -194,12 +202,6 @@ namespace UnityEngine
                 }
             }
             objects.RemoveAll(o => o.destroyed);
-            if (sceneToLoad != null)
-            {
-                string s = sceneToLoad;
-                sceneToLoad = null;
-                LoadScene(s);
-            }
         }
 
         static void Kill(GameObject go)
