@@ -51,15 +51,17 @@ public static class Play
     /// <summary>
     /// Plays player one's side of the match in the scene as a player would: on each beat of an
     /// open beat window, the next letter of an insult when dissing, the opponent's letter when
-    /// retorting. Stops when the log shows the text.
+    /// retorting; Return closes each tutorial page. Stops when the log shows the text anew.
     /// </summary>
     public static bool Fight(string until, bool typing = true, int maxBeats = 600)
     {
         string diss = "";
-        for (int n = 0; n < maxBeats && !Log.Contains(until); n++)
+        int from = Log.Length;
+        for (int n = 0; n < maxBeats && Log.IndexOf(until, from) < 0; n++)
         {
             Game.Beat();
             Battle battle = UnityEngine.Object.FindObjectOfType<Battle>();
+            if (battle != null && battle.tutorialWindow.IsOpen) Run("press Return");
             if (!typing || battle == null || !battle.beatWindow.Ready) continue;
             int slot = battle.beatNumber - 5;
             char[] letters = (char[])typeof(Battle).GetField("diss", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(battle);
@@ -75,7 +77,7 @@ public static class Play
                 letter = letters[slot];
             if (char.IsLetter(letter)) Run("press " + char.ToUpperInvariant(letter));
         }
-        return Log.Contains(until);
+        return Log.IndexOf(until, from) >= 0;
     }
 
     /// <summary>Pauses, turns on the cheat keys, and takes the opponent's life with F8.</summary>
