@@ -25,6 +25,7 @@ public static class Play
         // A new run: the last test may have quit the game.
         typeof(Music).GetField("isQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         TitleManager.firstVisit = true;
+        Tatsufumi.loadedBank = Bunny.loadedBank = DTrick.loadedBank = Fulana.loadedBank = Serghei.loadedBank = Stag.loadedBank = false;
         UnityEngine.Random.InitState(7);
         log.GetStringBuilder().Clear();
         Game.Start(scene);
@@ -49,11 +50,11 @@ public static class Play
     static int nextInsult;
 
     /// <summary>
-    /// Plays player one's side of the match in the scene as a player would: on each beat of an
+    /// Plays one player's side of the match in the scene as a player would: on each beat of an
     /// open beat window, the next letter of an insult when dissing, the opponent's letter when
     /// retorting; Return closes each tutorial page. Stops when the log shows the text anew.
     /// </summary>
-    public static bool Fight(string until, bool typing = true, int maxBeats = 600)
+    public static bool Fight(string until, bool typing = true, int maxBeats = 600, bool playerTwo = false)
     {
         string diss = "";
         int from = Log.Length;
@@ -67,15 +68,15 @@ public static class Play
             char[] letters = (char[])typeof(Battle).GetField("diss", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(battle);
             if (slot < 0 || slot >= letters.Length) continue;
             char letter = ' ';
-            if (battle.battleState == BattleState.PLAYER_ONE_ACT)
+            if (battle.battleState == (playerTwo ? BattleState.PLAYER_TWO_ACT : BattleState.PLAYER_ONE_ACT))
             {
                 if (slot == 0)
                     for (diss = ""; diss.Length < letters.Length; ) diss += insults[nextInsult++ % insults.Length];
                 letter = diss[slot];
             }
-            else if (battle.battleState == BattleState.PLAYER_ONE_REACT)
+            else if (battle.battleState == (playerTwo ? BattleState.PLAYER_TWO_REACT : BattleState.PLAYER_ONE_REACT))
                 letter = letters[slot];
-            if (char.IsLetter(letter)) Run("press " + char.ToUpperInvariant(letter));
+            if (char.IsLetter(letter)) Run((playerTwo ? "p2 press " : "press ") + char.ToUpperInvariant(letter));
         }
         return Log.IndexOf(until, from) >= 0;
     }
