@@ -28,6 +28,8 @@ public static class Play
         Tatsufumi.loadedBank = Bunny.loadedBank = DTrick.loadedBank = Fulana.loadedBank = Serghei.loadedBank = Stag.loadedBank = false;
         UnityEngine.Random.InitState(7);
         log.GetStringBuilder().Clear();
+        // Loads once per process, so a test's own settings are not overwritten later.
+        GameState.Load();
         Game.Start(scene);
     }
 
