@@ -34,7 +34,7 @@ public class CharacterSelectTests
     }
 
     [Fact]
-    public void StagCannotBePickedWhileLocked()
+    public void StagCannotBePickedWhileLockedAndCanOnceUnlocked()
     {
         Arcade();
         Assert.True(Play.OnScreen("LOCKED"));
@@ -44,5 +44,16 @@ public class CharacterSelectTests
         Assert.Contains("[sound] event:/FighterSelection/DietrichSelect/", Play.Log);
         Play.Run("wait 3");
         Assert.Equal(Fighter.FighterType.DTRICK, GameState.PlayerOne.Type);
+
+        Arcade();
+        GameState.UnlockedStag = true;
+        Play.Run("press Escape");
+        Assert.True(Play.Until("[scene] Title", 3));
+        Play.Run("wait 2", "press Return", "wait 2", "press Return");
+        Assert.True(Play.Until("[scene] CharacterSelect", 3));
+        Play.Run("wait 2", "press RightArrow", "press RightArrow");
+        Assert.False(Play.OnScreen("LOCKED"));
+        Assert.True(Play.OnScreen("> B. STAG"));
+        GameState.UnlockedStag = false;
     }
 }
