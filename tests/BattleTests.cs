@@ -3,22 +3,10 @@ using Xunit;
 
 public class BattleTests
 {
-    static void Match(Fighter one, Fighter two)
-    {
-        Play.Start("Title");
-        GameState.Mode = GameMode.STORY_MODE;
-        GameState.DifficultyModifier = 0;
-        GameState.PlayerOne = one;
-        GameState.PlayerTwo = two;
-        Play.Start("BattleIntro");
-        Play.Run("wait 3", "press Return");
-        Assert.True(Play.Until("[scene] Battle", 5));
-    }
-
     [Fact]
     public void TypingInsultsOnTheBeatWinsTheMatch()
     {
-        Match(new Serghei(Fighter.Orientation.FACING_RIGHT), new Tatsufumi(Fighter.Orientation.FACING_LEFT));
+        Play.Match(new Serghei(Fighter.Orientation.FACING_RIGHT), new Tatsufumi(Fighter.Orientation.FACING_LEFT));
         Assert.True(Play.Fight("WINS"), Play.Log);
         Assert.Contains("PerfectPop", Play.Log);
     }
@@ -29,14 +17,7 @@ public class LostMatchTests
     [Fact]
     public void PressingNothingLosesTheMatchAndRetryMeetsTheSameOpponent()
     {
-        Play.Start("Title");
-        GameState.Mode = GameMode.STORY_MODE;
-        GameState.MatchNumber = 2;
-        GameState.DifficultyModifier = 0;
-        GameState.PlayerOne = new Bunny(Fighter.Orientation.FACING_RIGHT);
-        GameState.PlayerTwo = new Stag(Fighter.Orientation.FACING_LEFT);
-        Play.Start("BattleIntro");
-        Play.Run("wait 3", "press Return");
+        Play.Match(new Bunny(Fighter.Orientation.FACING_RIGHT), new Stag(Fighter.Orientation.FACING_LEFT), 2);
         Assert.True(Play.Fight("GAME OVER", false), Play.Log);
         Assert.Contains("STAG WINS!", Play.Log);
 
@@ -52,13 +33,8 @@ public class PauseTests
     [Fact]
     public void EscapePausesResumeGoesOnAndQuitReturnsToTitle()
     {
-        Play.Start("Title");
-        GameState.Mode = GameMode.STORY_MODE;
-        GameState.MatchNumber = 1;
-        GameState.PlayerOne = new DTrick(Fighter.Orientation.FACING_RIGHT);
-        GameState.PlayerTwo = new Fulana(Fighter.Orientation.FACING_LEFT);
-        Play.Start("BattleIntro");
-        Play.Run("wait 3", "press Return", "wait 5", "press Escape", "wait 0.1");
+        Play.Match(new DTrick(Fighter.Orientation.FACING_RIGHT), new Fulana(Fighter.Orientation.FACING_LEFT));
+        Play.Run("wait 3", "press Escape", "wait 0.1");
         Assert.True(GameState.Paused);
         Assert.True(Play.OnScreen("PAUSED"));
 

@@ -3,23 +3,12 @@ using Xunit;
 
 public class CareerTests
 {
-    static void Arcade(Fighter one, int match, float difficulty = 0)
-    {
-        Play.Start("Title");
-        GameState.Mode = GameMode.STORY_MODE;
-        GameState.MatchNumber = match;
-        GameState.DifficultyModifier = difficulty;
-        GameState.PlayerOne = one;
-        GameState.SetNextOpponent();
-        Play.Start("BattleIntro");
-        Play.Run("wait 3", "press Return", "wait 5");
-    }
-
     [Fact]
     public void AWonMatchAddsToTheScoreAndMeetsTheNextOpponentInMatchOrder()
     {
         GameState.PlayerScore = 0;
-        Arcade(new Fulana(Fighter.Orientation.FACING_RIGHT), 1);
+        Play.Match(new Fulana(Fighter.Orientation.FACING_RIGHT));
+        Play.Run("wait 3");
         Assert.Equal(Fighter.FighterType.FULANA + 1, GameState.PlayerTwo.Type);
         Play.Cheat();
         Assert.True(Play.Until("[scene] BattleIntro", 60), Play.Log);
@@ -37,7 +26,8 @@ public class CareerTests
         GameState.UnlockedStag = false;
         GameState.LoadHighScores();
         GameState.PlayerScore = 2000;
-        Arcade(new Bunny(Fighter.Orientation.FACING_RIGHT), GameState.MAXIMUM_MATCHES, 0.15f);
+        Play.Match(new Bunny(Fighter.Orientation.FACING_RIGHT), null, GameState.MAXIMUM_MATCHES, 0.15f);
+        Play.Run("wait 3");
         Play.Cheat();
         Assert.True(Play.Until("WINS!", 60), Play.Log);
         Play.Run("wait 10");

@@ -35,6 +35,21 @@ public static class Play
 
     public static string Log { get { return log.ToString(); } }
 
+    /// <summary>An arcade match from the VS screen into the battle; no opponent given: the career's next.</summary>
+    public static void Match(Fighter one, Fighter two = null, int match = 1, float difficulty = 0)
+    {
+        Start("Title");
+        GameState.Mode = GameMode.STORY_MODE;
+        GameState.MatchNumber = match;
+        GameState.DifficultyModifier = difficulty;
+        GameState.PlayerOne = one;
+        GameState.PlayerTwo = two;
+        if (two == null) GameState.SetNextOpponent();
+        Start("BattleIntro");
+        Run("wait 3", "press Return");
+        Assert.True(Until("[scene] Battle", 5));
+    }
+
     public static void Run(params string[] commands)
     {
         foreach (string c in commands) Game.Command(c);
