@@ -1,3 +1,4 @@
+using UnityEngine;
 using System.Collections.Generic;
 using Xunit;
 
@@ -43,7 +44,7 @@ public class PauseTests
         Assert.False(Play.OnScreen("PAUSED"));
 
         Play.Run("wait 1.1", "press Escape", "wait 1.1", "press DownArrow", "press Return");
-        Battle battle = UnityEngine.Object.FindObjectOfType<Battle>();
+        Battle battle = Host.All<Battle>()[0];
         Assert.True(battle.pausePointers[1].enabled);
         Assert.True(Play.Until("[scene] Title", 5));
     }

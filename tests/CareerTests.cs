@@ -31,7 +31,7 @@ public class CareerTests
         Play.Cheat();
         Assert.True(Play.Until("WINS!", 60), Play.Log);
         Play.Run("wait 10");
-        Assert.Equal(BattleState.HIGH_SCORE_ENTRY, Object.FindObjectOfType<Battle>().battleState);
+        Assert.Equal(BattleState.HIGH_SCORE_ENTRY, Host.All<Battle>()[0].battleState);
         Assert.True(unlocked && GameState.UnlockedStag);
         Assert.True(GameState.bAltBunny);
         Assert.Equal("True", PlayerPrefs.GetString("HardWinBunny"));

@@ -11,7 +11,7 @@ public class GalleryTests
         GameState.bFulana = GameState.bSerghei = GameState.bFumi = GameState.bDietrich = GameState.bStag = false;
         Play.Start("Gallery");
         Play.Run("wait 1");
-        return Object.FindObjectOfType<GalleryManager>();
+        return Host.All<GalleryManager>()[0];
     }
 
     [Fact]

@@ -78,7 +78,7 @@ public static class Play
         for (int n = 0; n < maxBeats && Log.IndexOf(until, from) < 0; n++)
         {
             Game.Beat();
-            Battle battle = UnityEngine.Object.FindObjectOfType<Battle>();
+            Battle battle = Host.All<Battle>().FirstOrDefault();
             if (battle != null && battle.tutorialWindow.IsOpen) Run("press Return");
             if (!typing || battle == null || !battle.beatWindow.Ready) continue;
             int slot = battle.beatNumber - 5;

@@ -14,7 +14,7 @@ public class SoundTests
         Assert.True(Play.Until("event:/SFX/TitleCrash", 12));   // StartCrash
         Play.Run("wait 2");
 
-        TitleManager title = Object.FindObjectOfType<TitleManager>();
+        TitleManager title = Host.All<TitleManager>()[0];
         Color before = title.pressStart.color;
         bool changed = false;
         for (int i = 0; i < 4 && !changed; i++)

@@ -44,15 +44,6 @@ namespace UnityEngine
             GameObject go = o is Component c ? c.gameObject : o as GameObject;
             go.transform.Root.gameObject.kept = true;
         }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Host.Live())
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.components)
-                        if (c is T t) return t;
-            return null;
-        }
     }
 
     public class GameObject : Object
@@ -205,7 +196,6 @@ namespace UnityEngine
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
-        public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

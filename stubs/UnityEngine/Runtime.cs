@@ -10,14 +10,12 @@ namespace UnityEngine
         public const float FRAME = 1f / 60f;
         public static float timeScale = 1f;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float deltaTime { get { return FRAME * timeScale; } }
         public static float unscaledDeltaTime { get { return FRAME; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
         internal static void Advance()
         {
             time += deltaTime;
-            unscaledTime += FRAME;
         }
     }
 
@@ -70,7 +68,6 @@ namespace UnityEngine
         }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Log(message); }
-        public static void LogError(object message) { Log(message); }
         public static void LogException(Exception e) { Log(e); }
     }
 }

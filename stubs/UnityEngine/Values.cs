@@ -8,10 +8,7 @@ namespace UnityEngine
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-        public override string ToString() { return "(" + x + ", " + y + ")"; }
     }
 
     public struct Vector3
@@ -21,7 +18,6 @@ namespace UnityEngine
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
     }
 
@@ -39,7 +35,6 @@ namespace UnityEngine
         public static Color black { get { return new Color(0, 0, 0); } }
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color Lerp(Color a, Color b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -57,22 +52,11 @@ namespace UnityEngine
         public static int Abs(int i) { return Math.Abs(i); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
-        public static float Clamp(float f, float min, float max) { return f < min ? min : f > max ? max : f; }
-        public static int Clamp(int i, int min, int max) { return i < min ? min : i > max ? max : i; }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static int Max(int a, int b) { return Math.Max(a, b); }
-        public static int Min(int a, int b) { return Math.Min(a, b); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public const float PI = (float)Math.PI;
     }
 
     public static class Random
     {
         static System.Random rng = new System.Random();
-        /// <summary>A run can be made the same every time (tests).</summary>
         public static void InitState(int seed) { rng = new System.Random(seed); }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return min >= max ? min : rng.Next(min, max); }
