@@ -6,14 +6,9 @@ using System.Collections.Generic;
 
 namespace Steamworks
 {
-    public enum EResult { k_EResultOK = 1, k_EResultFail = 2 }
+    public enum EResult { k_EResultOK = 1 }
 
-    public enum ELeaderboardUploadScoreMethod
-    {
-        k_ELeaderboardUploadScoreMethodNone = 0,
-        k_ELeaderboardUploadScoreMethodKeepBest = 1,
-        k_ELeaderboardUploadScoreMethodForceUpdate = 2
-    }
+    public enum ELeaderboardUploadScoreMethod { k_ELeaderboardUploadScoreMethodKeepBest = 1 }
 
     public struct AppId_t
     {
@@ -189,7 +184,8 @@ namespace Steamworks
                 string name = board.m_SteamLeaderboard == 0 ? null : boardNames[(int)board.m_SteamLeaderboard - 1];
                 int best;
                 bool had = name != null && leaderboards.TryGetValue(name, out best);
-                bool changed = name != null && (!had || method != ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest || score > leaderboards[name]);
+                // Keep best: the stored score changes only when the new one beats it.
+                bool changed = name != null && (!had || score > leaderboards[name]);
                 if (changed) leaderboards[name] = score;
                 onScoreUploaded?.Invoke(score);
                 return SteamAPI.Call(new LeaderboardScoreUploaded_t
