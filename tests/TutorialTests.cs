@@ -20,3 +20,28 @@ public class TutorialTests
         Assert.Equal("True", PlayerPrefs.GetString("Tutorial"));
     }
 }
+
+public class TutorialAfterVersusTests
+{
+    [Fact]
+    public void TatsufumiStillSpeaksInTheTutorialAfterAVersusMatchAgainstHim()
+    {
+        Play.Start();
+        GameState.VersusBeats = 4;
+        Play.Run("wait 1", "press Return", "wait 2", "p2 press Return", "wait 2", "press DownArrow", "press Return");
+        Assert.True(Play.Until("[scene] CharacterSelect", 3));
+        Play.Run("wait 2", "press Return", "wait 2.5", "p2 press LeftArrow", "p2 press LeftArrow", "p2 press UpArrow", "p2 press Return");
+        Assert.True(Play.Until("[scene] BattleIntro", 5));
+        Assert.Equal(Fighter.FighterType.TATSUFUMI, GameState.PlayerTwo.Type);
+        Play.Run("wait 3", "press Return");
+        // The match's end unloads player two's bank.
+        Assert.True(Play.Fight("[scene] CharacterSelect"));
+
+        Play.Run("wait 2", "press Escape");
+        Assert.True(Play.Until("[scene] Title", 3));
+        Play.Run("wait 2", "press Return", "wait 2", "press DownArrow", "press DownArrow", "press Return");
+        Assert.True(Play.Until("[scene] Battle", 3));
+        Assert.True(Play.Fight("[scene] Title"), Play.Log);
+        Assert.Contains("[sound] event:/Fighters/Tatsufumi/", Play.Log);
+    }
+}
