@@ -14,7 +14,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
         static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
         static readonly List<Component> pendingAwake = new List<Component>();
-        static readonly List<KeyValuePair<float, Action>> timers = new List<KeyValuePair<float, Action>>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
         static int building;
         static bool buildingPrefab;
@@ -140,27 +139,19 @@ namespace UnityEngine
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
 
-        internal static void Later(float seconds, Action a) { timers.Add(new KeyValuePair<float, Action>(Time.time + seconds, a)); }
-
         static IEnumerable<MonoBehaviour> Running()
         {
             return Live().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<MonoBehaviour>())
                 .Where(m => m.enabled && m.awoken).ToList();
         }
 
-        /// <summary>One frame: Start, Update, timers, tweens and sound, LateUpdate, then destruction and scene loads.</summary>
+        /// <summary>One frame: Start, Update, tweens and sound, LateUpdate, then destruction and scene loads.</summary>
         public static void Frame()
         {
             foreach (MonoBehaviour m in Running())
                 if (!m.started && !m.destroyed) { m.started = true; Call(m, "Start"); }
             foreach (MonoBehaviour m in Running())
                 if (m.started && !m.destroyed && m.gameObject.activeInHierarchy && m.enabled) Call(m, "Update");
-            foreach (var t in timers.Where(t => t.Key <= Time.time).ToList())
-            {
-                timers.Remove(t);
-                try { t.Value(); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
             if (onFrame != null)
                 foreach (Action a in onFrame.GetInvocationList())
                 {
@@ -228,7 +219,7 @@ namespace UnityEngine
                 Call(m, "OnApplicationQuit");
         }
 
-        /// <summary>Forgets every object, timer, tween, sound and pending scene: a test starts from nothing.</summary>
+        /// <summary>Forgets every object, tween, sound and pending scene: a test starts from nothing.</summary>
         public static void Reset()
         {
             // OnDestroy may make new objects (a lazy singleton); they go too.
@@ -240,7 +231,6 @@ namespace UnityEngine
             Input.NextFrame();
             RavingBots.MultiInput.InputState.Release();
             templates.Clear();
-            timers.Clear();
             destroyQueue.Clear();
             pendingAwake.Clear();
             sceneToLoad = null;

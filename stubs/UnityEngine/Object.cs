@@ -131,11 +131,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-
-        public void Invoke(string methodName, float time)
-        {
-            Host.Later(time, () => { if (this != null) Host.Call(this, methodName); });
-        }
     }
 
     public class Transform : Component
@@ -163,11 +158,6 @@ namespace UnityEngine
         {
             get { return parentField == null ? localPosition : parentField.position + localPosition; }
             set { localPosition = parentField == null ? value : value - parentField.position; }
-        }
-
-        public Transform Find(string n)
-        {
-            return children.FirstOrDefault(c => c.gameObject.name == n);
         }
 
         internal IEnumerable<GameObject> Tree()

@@ -14,8 +14,6 @@ namespace UnityEngine
         public Shader shader;
         readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public void SetFloat(string n, float v) { floats[n] = v; }
-        public void SetInt(string n, int v) { floats[n] = v; }
-        public float GetFloat(string n) { float v; floats.TryGetValue(n, out v); return v; }
     }
 
     public class Renderer : Component { public Material material; }
