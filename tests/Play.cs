@@ -35,6 +35,16 @@ public static class Play
 
     public static string Log { get { return log.ToString(); } }
 
+    /// <summary>Versus from the title: keyboard 1 and keyboard 2 each press Return there, then character select.</summary>
+    public static void Versus(int beats)
+    {
+        Start();
+        GameState.VersusBeats = beats;
+        Run("wait 1", "press Return", "wait 2", "p2 press Return", "wait 2", "press DownArrow", "press Return");
+        Assert.True(Until("[scene] CharacterSelect", 3));
+        Run("wait 2");
+    }
+
     /// <summary>An arcade match from the VS screen into the battle; no opponent given: the career's next.</summary>
     public static void Match(Fighter one, Fighter two = null, int match = 1, float difficulty = 0)
     {

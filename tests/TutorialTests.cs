@@ -26,11 +26,8 @@ public class TutorialAfterVersusTests
     [Fact]
     public void TatsufumiStillSpeaksInTheTutorialAfterAVersusMatchAgainstHim()
     {
-        Play.Start();
-        GameState.VersusBeats = 4;
-        Play.Run("wait 1", "press Return", "wait 2", "p2 press Return", "wait 2", "press DownArrow", "press Return");
-        Assert.True(Play.Until("[scene] CharacterSelect", 3));
-        Play.Run("wait 2", "press Return", "wait 2.5", "p2 press LeftArrow", "p2 press LeftArrow", "p2 press UpArrow", "p2 press Return");
+        Play.Versus(4);
+        Play.Run("press Return", "wait 2.5", "p2 press LeftArrow", "p2 press LeftArrow", "p2 press UpArrow", "p2 press Return");
         Assert.True(Play.Until("[scene] BattleIntro", 5));
         Assert.Equal(Fighter.FighterType.TATSUFUMI, GameState.PlayerTwo.Type);
         Play.Run("wait 3", "press Return");

@@ -5,11 +5,7 @@ public class VersusTests
     [Fact]
     public void PlayerTwoWinsAFourBeatMatchOnTheSecondKeyboardAndBothReturnToCharacterSelect()
     {
-        Play.Start();
-        GameState.VersusBeats = 8;
-        Play.Run("wait 1", "press Return", "wait 2", "p2 press Return", "wait 2", "press DownArrow", "press Return");
-        Assert.True(Play.Until("[scene] CharacterSelect", 3));
-        Play.Run("wait 2");
+        Play.Versus(8);
         Assert.True(Play.OnScreen("VERSUS MODE"));
 
         // Player one: Bunny, then the beats row down to 4, then confirm.
