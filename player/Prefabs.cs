@@ -19,6 +19,15 @@ namespace Player
             });
         }
 
+        /// <summary>Keyboard detection: the input device state and InputDetect (the Title scene holds one too).</summary>
+        public static GameObject InputHelper()
+        {
+            GameObject go = new GameObject("InputHelper");
+            go.AddComponent<InputState>();
+            go.AddComponent<InputDetect>();
+            return go;
+        }
+
         public static void Register()
         {
             Host.RegisterPrefab("UI/Fade", () =>
@@ -34,13 +43,7 @@ namespace Player
             Text("UI/TextPop");
             Text("Subtitles/Subtitle");
             Text("Subtitles/DyslexicSubtitle");
-            Host.RegisterPrefab("InputHelper", () =>
-            {
-                GameObject go = new GameObject("InputHelper");
-                go.AddComponent<InputState>();
-                go.AddComponent<InputDetect>();
-                return go;
-            });
+            Host.RegisterPrefab("InputHelper", InputHelper);
         }
     }
 }

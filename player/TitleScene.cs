@@ -1,6 +1,5 @@
 // The Title scene as the editor held it: TitleManager with its canvases, menus and labels, the
 // InputHelper (keyboard detection) and the Steam objects.
-using RavingBots.MultiInput;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,9 +15,7 @@ namespace Player
             steam.AddComponent<SteamManager>();
             steam.AddComponent<SteamStatsAndAchievements>();
 
-            GameObject inputHelper = new GameObject("InputHelper");
-            inputHelper.AddComponent<InputState>();
-            inputHelper.AddComponent<InputDetect>();
+            Prefabs.InputHelper();
 
             TitleManager t = Script<TitleManager>("TitleManager", null,
                 ("scoreText", GameState.HIGH_SCORES_TOTAL), ("scoreSprites", GameState.HIGH_SCORES_TOTAL), ("pointerSprites", 4));
