@@ -70,7 +70,7 @@ namespace Player
             if (loaded) return;    // drawn once its scripts have started, next frame
             List<string> now = ScreenTexts();
             foreach (string t in now)
-                if (!shown.Contains(t)) Print("[shows] " + t.Replace("\n", " / "));
+                if (!shown.Contains(t)) Print("[shows] " + t);
             shown = new HashSet<string>(now);
         }
 
@@ -90,7 +90,7 @@ namespace Player
             Frames(1);
         }
 
-        /// <summary>Every text that is on screen now.</summary>
+        /// <summary>Every text that is on screen now, a line each.</summary>
         public List<string> ScreenTexts()
         {
             List<string> lines = new List<string>();
@@ -98,9 +98,8 @@ namespace Player
             {
                 Toggle entry = c.transform.parent == null ? null : c.transform.parent.GetComponent<Toggle>();
                 string name = entry == null ? c.gameObject.name + ": " : entry.isOn ? "> " : "  ";
-                if (c is TextMeshProUGUI t && t.text != "") lines.Add(name + t.text);
-                else if (c is Text u && u.text != "") lines.Add(name + u.text);
-                else if (c is TopazText z && !string.IsNullOrEmpty(z.textLine)) lines.Add(name + z.textLine);
+                string text = c is TextMeshProUGUI t ? t.text : c is Text u ? u.text : c is TopazText z ? z.textLine : null;
+                if (!string.IsNullOrEmpty(text)) lines.Add(name + text.Replace("\n", " / "));
             }
             return lines;
         }
@@ -129,7 +128,7 @@ namespace Player
                 case "beat": Beat(); break;
                 case "screen":
                     Print("[screen of " + SceneManager.GetActiveScene().name + "]");
-                    foreach (string s in ScreenTexts()) Print("  " + s.Replace("\n", " / "));
+                    foreach (string s in ScreenTexts()) Print("  " + s);
                     break;
                 case "quit": return false;
                 default: Print("[?] " + line); break;

@@ -24,7 +24,6 @@ namespace UnityEngine
         /// <summary>Told each scene that loads, with its name.</summary>
         public static event Action<string> onSceneLoaded;
         public static bool QuitRequested { get; internal set; }
-        public static int FrameCount { get; private set; }
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
         public static void RegisterPrefab(string path, Func<GameObject> build) { prefabs[path] = build; templates.Remove(path); }
@@ -163,7 +162,6 @@ namespace UnityEngine
             EndOfFrame();
             Input.NextFrame();
             Time.Advance();
-            FrameCount++;
         }
 
         static void EndOfFrame()
