@@ -30,7 +30,7 @@ namespace Player
         readonly TextWriter output;
         readonly object gate = new object();
         bool beat, loaded;
-        HashSet<string> shown = new HashSet<string>();
+        HashSet<(Component, string)> shown = new HashSet<(Component, string)>();
 
         public Game(TextWriter output)
         {
@@ -68,10 +68,10 @@ namespace Player
             loaded = false;
             Host.Frame();
             if (loaded) return;    // drawn once its scripts have started, next frame
-            List<string> now = ScreenTexts();
-            foreach (string t in now)
-                if (!shown.Contains(t)) Print("[shows] " + t);
-            shown = new HashSet<string>(now);
+            List<(Component, string)> now = Texts();
+            foreach (var t in now)
+                if (!shown.Contains(t)) Print("[shows] " + t.Item2);
+            shown = new HashSet<(Component, string)>(now);
         }
 
         public void Wait(float seconds) { Frames((int)Math.Round(seconds * 60)); }
@@ -93,13 +93,22 @@ namespace Player
         /// <summary>Every text that is on screen now, a line each.</summary>
         public List<string> ScreenTexts()
         {
-            List<string> lines = new List<string>();
+            return Texts().Select(t => t.Item2).ToList();
+        }
+
+        /// <summary>Every text on screen now, with the object that shows it.</summary>
+        List<(Component, string)> Texts()
+        {
+            List<(Component, string)> lines = new List<(Component, string)>();
             foreach (Component c in Host.All<Component>().Where(Visible))
             {
                 Toggle entry = c.transform.parent == null ? null : c.transform.parent.GetComponent<Toggle>();
                 string name = entry == null ? c.gameObject.name + ": " : entry.isOn ? "> " : "  ";
                 string text = c is TextMeshProUGUI t ? t.text : c is Text u ? u.text : c is TopazText z ? z.textLine : null;
-                if (!string.IsNullOrEmpty(text)) lines.Add(name + text.Replace("\n", " / "));
+                if (string.IsNullOrEmpty(text)) continue;
+                Pointer pointer = c.GetComponent<Pointer>();
+                if (pointer != null) text = Pointer.Mark(text, pointer.at());
+                lines.Add((c, name + text.Replace("\n", " / ")));
             }
             return lines;
         }

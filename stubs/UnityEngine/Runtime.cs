@@ -37,14 +37,25 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 640, height = 480;
-        public static bool fullScreen;
+        static bool full;
         public static event Action onChanged;
+
+        public static bool fullScreen
+        {
+            get { return full; }
+            set
+            {
+                if (full == value) return;
+                full = value;
+                onChanged?.Invoke();
+            }
+        }
 
         public static void SetResolution(int w, int h, bool full)
         {
             width = w;
             height = h;
-            fullScreen = full;
+            Screen.full = full;
             onChanged?.Invoke();
         }
     }
