@@ -408,7 +408,7 @@ public class Battle : MonoBehaviour
         // Pop count arrays for score calls
         popBurnCounts = new int[8];
         popDissCounts = new int[8];
-        popLameCounts = new int[7];
+        popLameCounts = new int[8];
 
         // Initialize pause text as hidden
         pauseText.gameObject.SetActive(false);                          // Hide the pause text
@@ -2155,14 +2155,14 @@ public class Battle : MonoBehaviour
                 // Single player controls
                 if (GameState.Mode == GameMode.STORY_MODE)
                 {
-                    // Every KeyCode is scanned each frame. The input letter is the first character
-                    // of any pressed key whose name is letters only. If several keys are pressed,
-                    // the last one in enum order wins.
+                    // Every KeyCode is scanned each frame. The input letter is any pressed key whose
+                    // name is a single letter. If several keys are pressed, the last one in enum
+                    // order wins.
                     foreach (KeyCode key in Enum.GetValues(typeof(KeyCode)))
                     {
                         if (Input.GetKeyDown(key) && key.ToString() != null)                // Has enum value
                         {
-                            if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]+$"))                // Letters only!
+                            if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]$"))                 // Letters only!
                             {
                                 newInput = key.ToString()[0];       // Letter count is exactly one
                             }
@@ -2290,7 +2290,7 @@ public class Battle : MonoBehaviour
                             {
                                 if (Input.GetKeyDown(key) && key.ToString() != null)                // Has enum value
                                 {
-                                    if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]+$"))                // Letters only!
+                                    if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]$"))                 // Letters only!
                                     {
                                         newInput = key.ToString()[0];       // Letter count is exactly one
                                     }
@@ -2417,7 +2417,7 @@ public class Battle : MonoBehaviour
                                 {
                                     if (Input.GetKeyDown(key) && key.ToString() != null)                // Has enum value
                                     {
-                                        if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]+$"))                // Letters only!
+                                        if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]$"))                 // Letters only!
                                         {
                                             newInput = key.ToString()[0];       // Letter count is exactly one
                                         }
@@ -2432,7 +2432,7 @@ public class Battle : MonoBehaviour
                             {
                                 if (Input.GetKeyDown(key) && key.ToString() != null)                // Has enum value
                                 {
-                                    if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]+$"))                // Letters only!
+                                    if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]$"))                 // Letters only!
                                     {
                                         newInput = key.ToString()[0];       // Letter count is exactly one
                                     }
@@ -2600,7 +2600,7 @@ public class Battle : MonoBehaviour
                     {
                         if (Input.GetKeyDown(key) && key.ToString() != null)                // Has enum value
                         {
-                            if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]+$"))                // Letters only!
+                            if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]$"))                 // Letters only!
                             {
                                 newInput = key.ToString()[0];       // Letter count is exactly one
                             }
@@ -2725,7 +2725,7 @@ public class Battle : MonoBehaviour
                             {
                                 if (Input.GetKeyDown(key) && key.ToString() != null)                // Has enum value
                                 {
-                                    if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]+$"))                // Letters only!
+                                    if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]$"))                 // Letters only!
                                     {
                                         newInput = key.ToString()[0];       // Letter count is exactly one
                                     }
@@ -2852,7 +2852,7 @@ public class Battle : MonoBehaviour
                                 {
                                     if (Input.GetKeyDown(key) && key.ToString() != null)                // Has enum value
                                     {
-                                        if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]+$"))                // Letters only!
+                                        if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]$"))                 // Letters only!
                                         {
                                             newInput = key.ToString()[0];       // Letter count is exactly one
                                         }
@@ -2867,7 +2867,7 @@ public class Battle : MonoBehaviour
                             {
                                 if (Input.GetKeyDown(key) && key.ToString() != null)                // Has enum value
                                 {
-                                    if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]+$"))                // Letters only!
+                                    if (Regex.IsMatch(key.ToString(), "^[a-zA-Z]$"))                 // Letters only!
                                     {
                                         newInput = key.ToString()[0];       // Letter count is exactly one
                                     }

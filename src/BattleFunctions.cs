@@ -373,10 +373,10 @@ public static class BattleFunctions {
                 else if (Mathf.Abs(deviation) <= 0.2f) deviation = 0.14f;
                 else if (Mathf.Abs(deviation) <= HARDEST_DIFFICULTY) deviation = 0.24f;
             } else if(GameState.PlayerOne.Type == Fighter.FighterType.STAG) { //STAG Luck factor
-                if (Mathf.Abs(deviation) < NORMAL_COMBO && Mathf.Abs(deviation) > HARD_DIFFICULTY) deviation += 0.05f;
+                if (Mathf.Abs(deviation) < NORMAL_COMBO && Mathf.Abs(deviation) > HARD_DIFFICULTY) deviation -= Mathf.Sign(deviation) * 0.05f;
             }
         } else if (GameState.Mode == GameMode.VERSUS_MODE && isStag && Mathf.Abs(deviation) < NORMAL_COMBO && Mathf.Abs(deviation) > HARD_DIFFICULTY) {
-            deviation += 0.05f;
+            deviation -= Mathf.Sign(deviation) * 0.05f;
         }
         // Ratings by |deviation|: below 0.05 is PERFECT, below 0.15 is GREAT, below 0.25 is GOOD,
         // anything else is Miss. They are logged only. The caller receives the deviation itself.

@@ -208,28 +208,27 @@ public class BattleIntro : MonoBehaviour {
             {
                 p2Portrait.sprite = p2AltPortraits[(int)p2Type];
             }
-            // Player two is built facing right as well, same as player one; the switch has no
-            // default, so a type not listed leaves PlayerTwo null and the AltCostume line below
-            // throws.
+            // Player two is built facing left, toward player one; the switch has no default, so a
+            // type not listed leaves PlayerTwo null and the AltCostume line below throws.
             switch (p2Type)
             {
                 case Fighter.FighterType.TATSUFUMI:
-                    GameState.PlayerTwo = new Tatsufumi(Fighter.Orientation.FACING_RIGHT);
+                    GameState.PlayerTwo = new Tatsufumi(Fighter.Orientation.FACING_LEFT);
                     break;
                 case Fighter.FighterType.DTRICK:
-                    GameState.PlayerTwo = new DTrick(Fighter.Orientation.FACING_RIGHT);
+                    GameState.PlayerTwo = new DTrick(Fighter.Orientation.FACING_LEFT);
                     break;
                 case Fighter.FighterType.BUNNY:
-                    GameState.PlayerTwo = new Bunny(Fighter.Orientation.FACING_RIGHT);
+                    GameState.PlayerTwo = new Bunny(Fighter.Orientation.FACING_LEFT);
                     break;
                 case Fighter.FighterType.FULANA:
-                    GameState.PlayerTwo = new Fulana(Fighter.Orientation.FACING_RIGHT);
+                    GameState.PlayerTwo = new Fulana(Fighter.Orientation.FACING_LEFT);
                     break;
                 case Fighter.FighterType.STAG:
-                    GameState.PlayerTwo = new Stag(Fighter.Orientation.FACING_RIGHT);
+                    GameState.PlayerTwo = new Stag(Fighter.Orientation.FACING_LEFT);
                     break;
                 case Fighter.FighterType.SERGHEI:
-                    GameState.PlayerTwo = new Serghei(Fighter.Orientation.FACING_RIGHT);
+                    GameState.PlayerTwo = new Serghei(Fighter.Orientation.FACING_LEFT);
                     break;
             }
             GameState.PlayerTwo.AltCostume = p2Alt;

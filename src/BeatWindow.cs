@@ -29,6 +29,9 @@ public class BeatWindow : MonoBehaviour
   public float width;
   public float height;
 
+  private float inspectorWidth;
+  private Vector3 p1TailPosition;
+  private Vector3 p2TailPosition;
   private float borderY;
   private int menuHeight;
   private bool ready;
@@ -68,6 +71,9 @@ public class BeatWindow : MonoBehaviour
     menu.rectTransform.sizeDelta = new Vector2(0, 0);
     menuBG.rectTransform.sizeDelta = new Vector2(0, 0);
 
+    inspectorWidth = width;
+    p1TailPosition = p1Tail.transform.localPosition;
+    p2TailPosition = p2Tail.transform.localPosition;
     p1Tail.gameObject.SetActive(false);
     p2Tail.gameObject.SetActive(false);
 
@@ -110,6 +116,7 @@ public class BeatWindow : MonoBehaviour
     letters = new string[totalBeats];
 
     // Set the height based on the number of rows of the beat window
+    width = inspectorWidth;
     if (beatRows == 2)
     {
       // Two rows keep whatever width the inspector set; only the single-row case narrows the
@@ -120,8 +127,6 @@ public class BeatWindow : MonoBehaviour
     else
     {
       height = 145;
-      // width is overwritten here and never restored, so a later wide Open() keeps 295 unless
-      // width is set again elsewhere.
       if (totalBeats < 8)
       {
         width = 295;
@@ -177,11 +182,16 @@ public class BeatWindow : MonoBehaviour
     }
 
     menuBG.sprite = playerGradient;
-    // Tails are moved inward for 4-beat windows only and are not moved back for larger counts.
+    // Tails are moved inward for 4-beat windows only and back to their places for larger counts.
     if (totalBeats == 4)
     {
       p1Tail.transform.localPosition = new Vector2(-90, p1Tail.transform.localPosition.y);
       p2Tail.transform.localPosition = new Vector2(90, p2Tail.transform.localPosition.y);
+    }
+    else
+    {
+      p1Tail.transform.localPosition = p1TailPosition;
+      p2Tail.transform.localPosition = p2TailPosition;
     }
 
     // Animate

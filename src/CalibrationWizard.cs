@@ -130,11 +130,9 @@ public class CalibrationWizard : MonoBehaviour
       beatHit = true;
 
 
-      // Only indices 1 to 7 are written, so deviations[0] is always 0 and counts in the average.
+      deviations[beatNumber - 1] = deviation;
       if (beatNumber < 8)
       {
-        deviations[beatNumber] = deviation;
-
         if (Mathf.Abs(deviation) <= PERFECT_THRESHOLD)
         {
           Feedback(FeedbackType.PERFECT);

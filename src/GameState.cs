@@ -186,13 +186,13 @@ public static class GameState
 	
 	// Result Colour Bank
 	// I could have made these private but whatever
-	public static readonly Color P1_DARK_COLOR = new Color(0x11, 0x66, 0x88);  // Blue
-	public static readonly Color P1_MEDIUM_COLOR = new Color(0x11, 0x88, 0x88);  // Bright Blue
-	public static readonly Color P1_LIGHT_COLOR = new Color(0x44, 0xbb, 0xbb);  // Pale Blue
+	public static readonly Color P1_DARK_COLOR = new Color(0x11 / 255f, 0x66 / 255f, 0x88 / 255f);  // Blue
+	public static readonly Color P1_MEDIUM_COLOR = new Color(0x11 / 255f, 0x88 / 255f, 0x88 / 255f);  // Bright Blue
+	public static readonly Color P1_LIGHT_COLOR = new Color(0x44 / 255f, 0xbb / 255f, 0xbb / 255f);  // Pale Blue
 
-	public static readonly Color P2_DARK_COLOR = new Color(0xbb, 0x33, 0x33);  // Red
-	public static readonly Color P2_MEDIUM_COLOR = new Color(0x88, 0x22, 0x22);  // Crimson
-	public static readonly Color P2_LIGHT_COLOR = new Color(0xcc, 0x44, 0x44);  // Pink-Red
+	public static readonly Color P2_DARK_COLOR = new Color(0xbb / 255f, 0x33 / 255f, 0x33 / 255f);  // Red
+	public static readonly Color P2_MEDIUM_COLOR = new Color(0x88 / 255f, 0x22 / 255f, 0x22 / 255f);  // Crimson
+	public static readonly Color P2_LIGHT_COLOR = new Color(0xcc / 255f, 0x44 / 255f, 0x44 / 255f);  // Pink-Red
 
 	// Static event for unlocking Stag as a character
 	public static event System.Action<bool> onStagUnlock;

@@ -894,7 +894,7 @@ public class Music : MonoBehaviour
         // skipped for the rest of the quit.
         isQuitting = true;
 
-        ShutDownFMOD();
+        StartCoroutine(ShutDownFMOD());
     }
 
     IEnumerator ShutDownFMOD()

@@ -31,6 +31,7 @@ public static class Sound
         // since the music does not slow with it.
         timer += Time.unscaledDeltaTime;
         timeSinceLastBeat += Time.unscaledDeltaTime;
+        timeSinceLastBeatVideo += Time.unscaledDeltaTime;
     }
 
     public static void PlayMusic(Fighter.FighterType fighter)
@@ -75,13 +76,14 @@ public static class Sound
     }
 
     /// <summary>
-    /// Each FMOD beat marker realigns both clocks. Subscribers are invoked after the reset, so they
+    /// Each FMOD beat marker realigns the clocks. Subscribers are invoked after the reset, so they
     /// read fresh intervals.
     /// </summary>
     public static void OnBeatCallback(TIMELINE_BEAT_PROPERTIES beat)
     {
         timer = 0;
         timeSinceLastBeat = -audioOffset;
+        timeSinceLastBeatVideo = -audioOffset - videoOffset;
         if (onBeatCallback != null) onBeatCallback(beat);
     }
 
@@ -149,8 +151,8 @@ public static class Sound
     {
         get
         {
-            if (timer < 0) return 0;
-            return (timer) / (beatLength);
+            if (timeSinceLastBeatVideo < 0) return 0;
+            return (timeSinceLastBeatVideo) / (beatLength);
         }
     }
 

@@ -132,9 +132,9 @@ public class TextPop
     anim.Append(textPop.GetComponent<TextMeshProUGUI>().rectTransform.DOScale(1.5f, introDuration * 0.5f));
     anim.Append(textPop.GetComponent<TextMeshProUGUI>().rectTransform.DOScale(1.0f, introDuration * 0.25f));
     anim.Append(textPop.GetComponent<TextMeshProUGUI>().rectTransform.DOScale(1.0f, introDuration));
-    // With total 2, intro 0.4 and outro 0.5, this waits 1.1 s, but the full run is 0.3 + intro +
-    // that wait + outro = 2.3 s, longer than totalDuration.
-    anim.AppendInterval(totalDuration - introDuration - outroDuration);
+    // The intro steps take 1.75 times introDuration; the wait fills the rest, so with total 2,
+    // intro 0.4 and outro 0.5 it waits 0.8 s and the whole run takes totalDuration.
+    anim.AppendInterval(totalDuration - introDuration * 1.75f - outroDuration);
     anim.Append(textPop.GetComponent<TextMeshProUGUI>().DOFade(0.0f, outroDuration));
     anim.OnComplete(RemoveText);
   }
@@ -154,7 +154,7 @@ public class TextPop
     anim.Append(textPop.GetComponent<TextMeshProUGUI>().rectTransform.DOScale(maxScale * 1.5f, introDuration * 0.5f));
     anim.Append(textPop.GetComponent<TextMeshProUGUI>().rectTransform.DOScale(maxScale, introDuration * 0.25f));
     anim.Append(textPop.GetComponent<TextMeshProUGUI>().rectTransform.DOScale(maxScale, introDuration));
-    anim.AppendInterval(totalDuration - introDuration - outroDuration);
+    anim.AppendInterval(totalDuration - introDuration * 1.75f - outroDuration);
     anim.Append(textPop.GetComponent<TextMeshProUGUI>().DOFade(0.0f, outroDuration));
     anim.OnComplete(RemoveText);
   }

@@ -11,6 +11,20 @@ public class BattleTests
         Assert.True(Play.Fight("WINS"), Play.Log);
         Assert.Contains("PerfectPop", Play.Log);
     }
+
+    [Fact]
+    public void AKeyWhoseNameIsNotOneLetterTypesNothingInADiss()
+    {
+        Play.Match(new Serghei(Fighter.Orientation.FACING_RIGHT), new Tatsufumi(Fighter.Orientation.FACING_LEFT));
+        Battle battle = Host.All<Battle>()[0];
+        for (int n = 0; n < 200 && !(battle.beatWindow.Ready && battle.battleState == BattleState.PLAYER_ONE_ACT && battle.beatNumber > 5); n++)
+        {
+            Play.Game.Beat();
+            if (battle.tutorialWindow.IsOpen) Play.Run("press Return");
+        }
+        Play.Run("press LeftShift", "wait 0.1");
+        Assert.DoesNotMatch(@"beat\d+: L", Play.Log);
+    }
 }
 
 public class LostMatchTests
@@ -73,7 +87,8 @@ public class BattleRuleTests
         GameState.DifficultyModifier = 0f;
         Assert.Equal(-0.12f, BattleFunctions.PlayerDeviation(-0.12f));
         GameState.PlayerOne = new Stag(Fighter.Orientation.FACING_RIGHT);
-        Assert.Equal(0.25f, BattleFunctions.PlayerDeviation(0.2f), 4);
+        Assert.Equal(0.15f, BattleFunctions.PlayerDeviation(0.2f), 4);
+        Assert.Equal(-0.15f, BattleFunctions.PlayerDeviation(-0.2f), 4);
     }
 
     [Fact]

@@ -34,6 +34,17 @@ public class CharacterSelectTests
     }
 
     [Fact]
+    public void TheVsScreenBuildsAMissingPlayerTwoFacingPlayerOne()
+    {
+        Play.Start();
+        GameState.PlayerOne = new Serghei(Fighter.Orientation.FACING_RIGHT);
+        GameState.PlayerTwo = null;
+        Play.Start("BattleIntro");
+        Play.Run("wait 0.1");
+        Assert.Equal(Fighter.Orientation.FACING_LEFT, GameState.PlayerTwo.Facing);
+    }
+
+    [Fact]
     public void StagCannotBePickedWhileLockedAndCanOnceUnlocked()
     {
         Arcade();

@@ -144,9 +144,11 @@ namespace UnityEngine
                 .Where(m => m.enabled && m.awoken).ToList();
         }
 
-        /// <summary>One frame: Start, Update, tweens and sound, LateUpdate, then destruction and scene loads.</summary>
+        /// <summary>One frame: coroutines, Start, Update, tweens and sound, LateUpdate, then destruction and scene loads.</summary>
         public static void Frame()
         {
+            foreach (MonoBehaviour m in Running())
+                m.routines.RemoveAll(r => !r.MoveNext());
             foreach (MonoBehaviour m in Running())
                 if (!m.started && !m.destroyed) { m.started = true; Call(m, "Start"); }
             foreach (MonoBehaviour m in Running())

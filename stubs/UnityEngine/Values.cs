@@ -52,6 +52,7 @@ namespace UnityEngine
         public static int Abs(int i) { return Math.Abs(i); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
+        public static float Sign(float f) { return f >= 0 ? 1 : -1; }
     }
 
     public static class Random
