@@ -321,6 +321,13 @@ public class Bunny : Fighter
 
       // Mirror match insults (prioritize non-Bunny insults)
       case FighterType.BUNNY:
+        foreach (EventInstance e in mirrorSounds)
+        {
+          if (e != null)
+          {
+            e.release();
+          }
+        }
         mirrorCounts = new int[MIRROR_SOUNDS];
         mirrorSounds = new EventInstance[MIRROR_SOUNDS];
 

@@ -53,7 +53,7 @@ public class DTrick : Fighter
 	private const int OUTRO_GENERIC_WIN_SOUND = 13;
 	private const int OUTRO_TUTORIAL_SOUND = 19;
 	private const int OUTRO_LOSE_SOUND = 20;
-	private static FMOD.Studio.EventInstance[] outroSounds = new FMOD.Studio.EventInstance[OUTRO_SOUND_COUNT];
+	private FMOD.Studio.EventInstance[] outroSounds = new FMOD.Studio.EventInstance[OUTRO_SOUND_COUNT];
 
 	private const int INTRO_SOUND_COUNT = 18;
 	private const int INTRO_BUNNY_SOUNDS = 2;
@@ -210,6 +210,13 @@ public class DTrick : Fighter
 				// instead of insultSounds. The insult array is then left empty and is not added to
 				// events.
 				Fighter.mirrorCounts = new int[12];
+				foreach (FMOD.Studio.EventInstance e in mirrorSounds)
+				{
+					if (e != null)
+					{
+						e.release();
+					}
+				}
 				for (int i = 0; i < 12; i++)
 				{
 					mirrorSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Dietrich/Battle/Dietrich/" + i.ToString());
@@ -351,6 +358,7 @@ public class DTrick : Fighter
 						{
 							general = Randomizer.RandomInt(0, INTRO_GENERAL_SOUNDS - 1);
 						}
+						mirrorIntro = general;
 					}
 					else //otherwise, store the value we picked for the next mirror match.
 					{
@@ -681,10 +689,10 @@ public class DTrick : Fighter
     {
         int pick;
         int outro;
-        // The PlayerTwo check is made with a fresh roll in each branch. Outside campaign mode the
+        // The opponent check is made with a fresh roll in each branch. Outside campaign mode the
         // opponent lines play only when that branch's roll hits 3, otherwise the generic lines are
         // used.
-        if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.BUNNY)
+        if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && opponent.Type == FighterType.BUNNY)
         {
             // Outro layout: Bunny 0 to 2, Fulana 3 to 4, Serghei 5 to 7, Tatsufumi 8 to 10, Stag
             // 11 to 12, generic wins 13 up to 18 (22 - 4), tutorial 19, losses 20 to 21.
@@ -692,25 +700,25 @@ public class DTrick : Fighter
             outro = pick;
             PlayEvent(outroSounds[outro]);
         }
-        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.FULANA)
+        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && opponent.Type == FighterType.FULANA)
         {
             pick = Randomizer.RandomInt(0, 1);
             outro = OUTRO_FULANA_SOUND + pick;
             PlayEvent(outroSounds[outro]);
         }
-        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.SERGHEI)
+        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && opponent.Type == FighterType.SERGHEI)
         {
             pick = Randomizer.RandomInt(0, 2);
             outro = OUTRO_SERGEY_SOUND + pick;
             PlayEvent(outroSounds[outro]);
         }
-        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.STAG)
+        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && opponent.Type == FighterType.STAG)
         {
             pick = Randomizer.RandomInt(0, 1);
             outro = OUTRO_STAG_SOUND + pick;
             PlayEvent(outroSounds[outro]);
         }
-        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && GameState.PlayerTwo.Type == FighterType.TATSUFUMI)
+        else if ((GameState.Mode == GameMode.STORY_MODE || Randomizer.RandomInt(0, 3) == 3) && opponent.Type == FighterType.TATSUFUMI)
         {
             pick = Randomizer.RandomInt(0, 2);
             outro = OUTRO_TATSUFUMI_SOUND + pick;

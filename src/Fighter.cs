@@ -364,9 +364,7 @@ public class Fighter {
             emotionTimeLeft -= Time.deltaTime;
             if(emotionTimeLeft <= 0)
             {
-                // The field is set directly, so onEmotionChange does not fire when a timed emotion
-                // runs out.
-                emotion = PortraitEmotion.NEUTRAL;
+                Emotion = PortraitEmotion.NEUTRAL;
             }
         }
     }

@@ -300,7 +300,7 @@ public class FighterAvatar: MonoBehaviour {
             {
                 stagVictoryFrame = 0;
             }
-            stagVictory.sprite = stagVictorySprite[stagVictoryFrame];
+            stagVictory.sprite = fighter.AltCostume ? altStagVictorySprite[stagVictoryFrame] : stagVictorySprite[stagVictoryFrame];
         }
     }
 }

@@ -321,6 +321,11 @@ public class Stag : Fighter {
             // opponents' folders. Their order must stay in step with MIRROR_COUNT and
             // mirrorCounts. insultSounds stays empty here.
             case FighterType.STAG:
+                foreach (EventInstance instance in mirrorSounds)
+                {
+                    if (instance != null)
+                        instance.release();
+                }
                     mirrorSounds[0] = RuntimeManager.CreateInstance("event:/Fighters/Stag/Battle/Fulana/" + 0);
                     mirrorSounds[1] = RuntimeManager.CreateInstance("event:/Fighters/Stag/Battle/Fulana/" + 2);
                     mirrorSounds[2] = RuntimeManager.CreateInstance("event:/Fighters/Stag/Battle/Fulana/" + 3);

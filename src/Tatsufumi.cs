@@ -271,6 +271,7 @@ public class Tatsufumi : Fighter
 
 						fumiConversationResponseBunny = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Tatsufumi/Intro/IntroFumiConversationResponseBunny");
 						fumiConversationResponseBunny.setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
+						events.Add(new EventInstance[] { fumiConversationResponseBunny });
 					}
                     break;
                 case FighterType.FULANA:
@@ -411,6 +412,11 @@ public class Tatsufumi : Fighter
                 // are reset here each time a mirror match loads.
                 Fighter.mirrorCounts = new int[MIRROR_COUNT];
                 Fighter.mirrorIntro = -1;
+                foreach (EventInstance instance in mirrorSounds)
+                {
+                    if (instance != null)
+                        instance.release();
+                }
                 // Eleven lines reused from other matchups fill every MIRROR_COUNT slot. The count
                 // of these assignments must match MIRROR_COUNT.
                 int counter = 0;

@@ -27,6 +27,22 @@ public class BattleTests
     }
 }
 
+public class StagVictoryTests
+{
+    [Fact]
+    public void StagInHisAltCostumeWinsOnHisAltVictoryFrames()
+    {
+        Stag stag = new Stag(Fighter.Orientation.FACING_RIGHT);
+        stag.AltCostume = true;
+        Play.Match(stag, new Bunny(Fighter.Orientation.FACING_LEFT));
+        Play.Cheat();
+        Assert.True(Play.Until("STAG WINS!", 20), Play.Log);
+        Play.Run("wait 1");
+        FighterAvatar avatar = Host.All<Battle>()[0].playerOneAvatar;
+        Assert.Contains(avatar.stagVictory.sprite, avatar.altStagVictorySprite);
+    }
+}
+
 public class LostMatchTests
 {
     [Fact]
