@@ -42,7 +42,7 @@ namespace Player
             RuntimeManager.onBeat += () => beat = true;
             PlayerPrefs.onSet += (k, v) => Print("[saved] " + k + " = " + v);
             UnityEngine.Screen.onChanged += () => Print("[screen] " + UnityEngine.Screen.width + "x" + UnityEngine.Screen.height + (UnityEngine.Screen.fullScreen ? " fullscreen" : " windowed"));
-            SteamUserStats.onAchievementSet += a => Print("[achievement] " + a);
+            SteamUserStats.onAchievementStored += a => Print("[achievement] " + a);
             SteamUserStats.onScoreUploaded += s => Print("[leaderboard] High Score " + s);
             Debug.onLog += l => { if (l.StartsWith("Assigning device")) Print("[input] " + l); };
         }

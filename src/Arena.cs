@@ -319,7 +319,7 @@ public class Arena : MonoBehaviour {
         // Unhooks the beat handler before the themes are stopped and unloaded.
         Music.ManageBeatCallbackDelegate(Music_onBeatCallback, false);
 
-        Music.StopBattleMusic(this.arenaHost);
+        Music.StopBattleMusic(this.overrideMusic ? musicHost : this.arenaHost);
         Music.UnloadBattleThemes();
     }
 }

@@ -680,13 +680,12 @@ public class CharacterSelect : MonoBehaviour {
             if( currentPrologue >= prologueStrings[PlayerOneSelection].Length ) {
                 prologueText.enabled = false;
                 enterPrompt.enabled = false;
+                // NOTHING blocks every input branch, so Enter or Escape pressed during the closing
+                // tween cannot advance or leave the screen a second time.
+                selectionMode = NOTHING;
                 prologueBox.rectTransform
                     .DOSizeDelta(new Vector2(0, 0), 0.5f)
                     .OnComplete(() => {
-                        // NOTHING blocks every input branch, so Enter or Escape pressed during the
-                        // closing tween cannot advance or leave the screen a second time.
-                        selectionMode = NOTHING;
-
                         GoToBattleIntro();
                     });
 

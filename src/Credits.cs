@@ -474,8 +474,8 @@ public class Credits : MonoBehaviour {
     /// </summary>
     private void OpenDialogue(int index) {
         Debug.Log("Current epilogue text: " + currentEpilogueText);
-        Debug.Log(endStrings[(int)epilogueType][currentEpilogueText]);
         if (currentEpilogueText < endStrings[(int)epilogueType].Length) {
+            Debug.Log(endStrings[(int)epilogueType][currentEpilogueText]);
             dialogueText[index].text = endStrings[(int)epilogueType][currentEpilogueText];
         }
         else {

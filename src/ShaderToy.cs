@@ -19,7 +19,7 @@ public class ShaderToy : MonoBehaviour {
         {
             // _Phase is only fed in the editor; in a player it stays 0.
             if (Application.isEditor)
-                this.time = Time.smoothDeltaTime;
+                this.time += Time.smoothDeltaTime;
             else
                 this.time = 0;
 

@@ -232,6 +232,7 @@ public class SteamStatsAndAchievements : MonoBehaviour
 
         // mark it down
         SteamUserStats.SetAchievement(achievement.m_eAchievementID.ToString());
+        SteamUserStats.StoreStats();
     }
 
     //-----------------------------------------------------------------------------

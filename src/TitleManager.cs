@@ -791,10 +791,11 @@ public class TitleManager : MonoBehaviour
                 }
                 else if (credits.isOn)
                 {
-                    // The credits entry leads to the calibration scene. The state is left as
-                    // OPTIONS_MENU_STATE while that scene loads.
+                    // The credits entry leads to the calibration scene; the transition state stops
+                    // the spamming while that scene loads.
                     Music.Confirm();
                     GameState.GoToCalibration(null);
+                    currentState = TRANSITION_STATE;
                 }
                 else if (clearData.isOn)
                 {

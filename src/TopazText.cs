@@ -40,10 +40,8 @@ public class TopazText : MonoBehaviour {
         // Only TOPAZ_36 draws anything. With TOPAZ_12 the component loads the sheet but creates no
         // letters.
         topaz36 = Resources.LoadAll<Sprite>("Topaz/topaz36");
-        if (topazType == TopazType.TOPAZ_36)
-        {
-            DrawTopaz36(textLine, 0, 640, 0, color, centered, rightAligned);
-        }
+        // Refresh removes letters saved with the scene in edit mode before drawing.
+        Refresh();
     }
 
 
@@ -467,7 +465,8 @@ public class TopazText : MonoBehaviour {
                 iconImage.color = this.color;
                 iconImage.rectTransform.localPosition = new Vector2(xCoordinate, y);
                 iconImage.rectTransform.localScale = new Vector2(size, size);
-                xCoordinate -= widthList[charList.Count() - 1 - i];
+                if (i < charList.Count() - 1)
+                    xCoordinate -= widthList[charList.Count() - 2 - i];
             }
         }
     }
@@ -669,7 +668,7 @@ public class TopazText : MonoBehaviour {
                     width = 18;
                     break;
                 case '4':
-                    width = 20;
+                    width = 22;
                     break;
                 default:
                     width = 5;

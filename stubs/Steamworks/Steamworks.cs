@@ -133,8 +133,9 @@ namespace Steamworks
         static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
         static readonly Dictionary<string, int> leaderboards = new Dictionary<string, int>();
         static readonly List<string> boardNames = new List<string>();
-        /// <summary>Told each achievement that is set, and each score that is uploaded, for the start program's log.</summary>
-        public static event Action<string> onAchievementSet;
+        static readonly List<string> unstored = new List<string>();
+        /// <summary>Told each achievement that is stored, and each score that is uploaded, for the start program's log.</summary>
+        public static event Action<string> onAchievementStored;
         public static event Action<int> onScoreUploaded;
 
         public static bool RequestCurrentStats()
@@ -153,14 +154,35 @@ namespace Steamworks
 
         public static bool SetAchievement(string name)
         {
-            lock (SteamAPI.gate) achievements[name] = true;
-            onAchievementSet?.Invoke(name);
+            lock (SteamAPI.gate)
+            {
+                bool had;
+                if (!achievements.TryGetValue(name, out had) || !had) unstored.Add(name);
+                achievements[name] = true;
+            }
+            return true;
+        }
+
+        /// <summary>Sends what was set since the last store: an achievement-stored callback for each.</summary>
+        public static bool StoreStats()
+        {
+            List<string> stored;
+            lock (SteamAPI.gate)
+            {
+                stored = new List<string>(unstored);
+                unstored.Clear();
+            }
+            foreach (string name in stored)
+            {
+                onAchievementStored?.Invoke(name);
+                SteamAPI.Post(new UserAchievementStored_t { m_nGameID = SteamAPI.APP_ID, m_rgchAchievementName = name });
+            }
             return true;
         }
 
         public static bool ResetAllStats(bool achievementsToo)
         {
-            lock (SteamAPI.gate) if (achievementsToo) achievements.Clear();
+            lock (SteamAPI.gate) if (achievementsToo) { achievements.Clear(); unstored.Clear(); }
             return true;
         }
 
