@@ -156,8 +156,7 @@ namespace Steamworks
         {
             lock (SteamAPI.gate)
             {
-                bool had;
-                if (!achievements.TryGetValue(name, out had) || !had) unstored.Add(name);
+                if (!achievements.ContainsKey(name)) unstored.Add(name);
                 achievements[name] = true;
             }
             return true;

@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly Dictionary<string, GameObject> templates = new Dictionary<string, GameObject>();
         static readonly List<Component> pendingAwake = new List<Component>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
+        internal static readonly List<(MonoBehaviour owner, System.Collections.IEnumerator routine)> routines = new List<(MonoBehaviour, System.Collections.IEnumerator)>();
         static int building;
         static bool buildingPrefab;
         static string sceneToLoad;
@@ -147,8 +148,10 @@ namespace UnityEngine
         /// <summary>One frame: coroutines, Start, Update, tweens and sound, LateUpdate, then destruction and scene loads.</summary>
         public static void Frame()
         {
-            foreach (MonoBehaviour m in Running())
-                m.routines.RemoveAll(r => !r.MoveNext());
+            // A routine goes with its script; it waits while the script is disabled or inactive.
+            foreach (var r in routines.ToList())
+                if (r.owner.destroyed || (r.owner.enabled && r.owner.gameObject.activeInHierarchy && !r.routine.MoveNext()))
+                    routines.Remove(r);
             foreach (MonoBehaviour m in Running())
                 if (!m.started && !m.destroyed) { m.started = true; Call(m, "Start"); }
             foreach (MonoBehaviour m in Running())
@@ -219,7 +222,7 @@ namespace UnityEngine
                 Call(m, "OnApplicationQuit");
         }
 
-        /// <summary>Forgets every object, tween, sound and pending scene: a test starts from nothing.</summary>
+        /// <summary>Forgets every object, coroutine, tween, sound and pending scene: a test starts from nothing.</summary>
         public static void Reset()
         {
             // OnDestroy may make new objects (a lazy singleton); they go too.
@@ -232,6 +235,7 @@ namespace UnityEngine
             RavingBots.MultiInput.InputState.Release();
             templates.Clear();
             destroyQueue.Clear();
+            routines.Clear();
             pendingAwake.Clear();
             sceneToLoad = null;
             QuitRequested = false;

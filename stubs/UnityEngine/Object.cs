@@ -131,12 +131,11 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, started;
-        internal readonly List<System.Collections.IEnumerator> routines = new List<System.Collections.IEnumerator>();
 
         /// <summary>Runs the routine to its first yield now, then a step at the start of each later frame.</summary>
         public void StartCoroutine(System.Collections.IEnumerator routine)
         {
-            if (routine.MoveNext()) routines.Add(routine);
+            if (routine.MoveNext()) Host.routines.Add((this, routine));
         }
     }
 
