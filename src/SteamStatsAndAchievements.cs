@@ -70,6 +70,7 @@ public class SteamStatsAndAchievements : MonoBehaviour
     private static CallResult<LeaderboardFindResult_t> m_findResult = new CallResult<LeaderboardFindResult_t>();
     private static CallResult<LeaderboardScoreUploaded_t> m_uploadResult = new CallResult<LeaderboardScoreUploaded_t>();
     private static System.Threading.Timer timer1;
+    private static volatile bool s_callbacksDue;
     
     private void OnEnable()
     {
@@ -102,10 +103,24 @@ public class SteamStatsAndAchievements : MonoBehaviour
         Init();
         Debug.Log("Steam achievement thing enabled");
     }
+    private void OnDestroy()
+    {
+        // The callback timer stops with the object that started it.
+        if (instance == this)
+            timer1.Dispose();
+    }
     private void Update()
     {
         if (!SteamManager.Initialized)
             return;
+
+        // Callbacks the timer marked due run here, on the main thread, so they never overlap
+        // each other or this loop.
+        if (s_callbacksDue)
+        {
+            s_callbacksDue = false;
+            SteamAPI.RunCallbacks();
+        }
 
         // Get info from Steam
         if (!m_bRequestedStats)
@@ -377,14 +392,15 @@ public class SteamStatsAndAchievements : MonoBehaviour
     public static void InitTimer()
     {
 
-        // Fires immediately and then every 1000 ms on a thread-pool thread, pumping Steam
-        // callbacks so the CallResults resolve. The static field keeps the timer referenced.
+        // Fires immediately and then every 1000 ms on a thread-pool thread, marking Steam
+        // callbacks due for the next Update, so the CallResults resolve. The static field keeps
+        // the timer referenced.
         timer1 = new System.Threading.Timer(new TimerCallback(timer1_Tick), null, 0, 1000);
     }
 
     static void timer1_Tick(object state)
     {
-        SteamAPI.RunCallbacks();
+        s_callbacksDue = true;
     }
 
     /// <summary>

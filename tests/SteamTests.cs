@@ -10,7 +10,8 @@ public class SteamTests
         Play.Run("wait 0.1");
         Assert.DoesNotContain("ALT_COSTUMES", Play.Log);
 
-        // The stats arrive through SteamAPI.RunCallbacks on the game's one-second timer.
+        // The stats arrive through SteamAPI.RunCallbacks, run by Update once the game's one-second
+        // timer marks them due.
         GameState.bFoundAlt = true;
         for (int i = 0; i < 30 && !Play.Log.Contains("ALT_COSTUMES"); i++)
         {
