@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 /// <summary>
 /// One playable fighter. Sprite tables, intro and outro names, and the per-line play counts are
@@ -22,7 +21,7 @@ public class Fulana : Fighter
         }
         // Runs on every frame change. This is the only place CurrentSprite is chosen from the
         // row/column sprite tables built in LoadContent.
-        this.onAnimationFrameChanged += new Action<int>(this.Fulana_onAnimationFrameChanged);
+        this.onAnimationFrameChanged += this.Fulana_onAnimationFrameChanged;
         // In versus mode the left-facing fighter gets 0.9 and every other case gets 1.05, so the
         // two sides of a versus mirror match are not scaled the same.
         if (GameState.Mode == GameMode.VERSUS_MODE && initialOrientation == Fighter.Orientation.FACING_LEFT)
@@ -37,7 +36,7 @@ public class Fulana : Fighter
 
     public static void LoadContent()
     {
-        Fulana.dissStringCounts = new int[8];
+        Fulana.dissStringCounts = new int[Fulana.DISS_STRING_COUNT];
         Fulana.fulanaSprite = Resources.LoadAll<Sprite>("Fighters/Fulana");
         Fulana.fulanaAltSprite = Resources.LoadAll<Sprite>("Fighters/Fulana Alt");
         // Column is (int)AnimationType, as Fulana_onAnimationFrameChanged indexes it. Rows 0-6 are
@@ -54,86 +53,86 @@ public class Fulana : Fighter
         }
         // Two single frames. Sprite 14 goes to row 0 and sprite 15 to row 7 (1 + 6), matching a
         // one-frame animation per facing.
-        for (int j = 14; j < 16; j++)
+        for (int i = 14; i < 16; i++)
         {
-            int num = j - 14;
-            if (num > 0)
+            int row = i - 14;
+            if (row > 0)
             {
-                num += 6;
+                row += 6;
             }
-            Fulana.spriteRectangles[num, 2] = Fulana.fulanaSprite[j];
-            Fulana.altRectangles[num, 2] = Fulana.fulanaAltSprite[j];
+            Fulana.spriteRectangles[row, 2] = Fulana.fulanaSprite[i];
+            Fulana.altRectangles[row, 2] = Fulana.fulanaAltSprite[i];
         }
         // Eight sprites become rows 0-3 and 7-10. For example, sprite 20 gives 4, which becomes 4
         // + 3 = 7, the first left-facing frame.
-        for (int k = 16; k < 24; k++)
+        for (int i = 16; i < 24; i++)
         {
-            int num2 = k - 16;
-            if (num2 > 3)
+            int row = i - 16;
+            if (row > 3)
             {
-                num2 += 3;
+                row += 3;
             }
-            Fulana.spriteRectangles[num2, 3] = Fulana.fulanaSprite[k];
-            Fulana.altRectangles[num2, 3] = Fulana.fulanaAltSprite[k];
+            Fulana.spriteRectangles[row, 3] = Fulana.fulanaSprite[i];
+            Fulana.altRectangles[row, 3] = Fulana.fulanaAltSprite[i];
         }
         // Eleven frames in rows 0-10 with no left-facing copy. The frame handler skips the +7
         // offset for WIN and always uses these rows.
-        for (int l = 24; l < 35; l++)
+        for (int i = 24; i < 35; i++)
         {
-            int num3 = l - 24;
-            Fulana.spriteRectangles[num3, 4] = Fulana.fulanaSprite[l];
-            Fulana.altRectangles[num3, 4] = Fulana.fulanaAltSprite[l];
+            int row = i - 24;
+            Fulana.spriteRectangles[row, 4] = Fulana.fulanaSprite[i];
+            Fulana.altRectangles[row, 4] = Fulana.fulanaAltSprite[i];
         }
         // Same 0-3 / 7-10 layout as column 3, for a four-frame animation.
-        for (int m = 35; m < 43; m++)
+        for (int i = 35; i < 43; i++)
         {
-            int num4 = m - 35;
-            if (num4 > 3)
+            int row = i - 35;
+            if (row > 3)
             {
-                num4 += 3;
+                row += 3;
             }
-            Fulana.spriteRectangles[num4, 5] = Fulana.fulanaSprite[m];
-            Fulana.altRectangles[num4, 5] = Fulana.fulanaAltSprite[m];
+            Fulana.spriteRectangles[row, 5] = Fulana.fulanaSprite[i];
+            Fulana.altRectangles[row, 5] = Fulana.fulanaAltSprite[i];
         }
         // Row 0 has four takes and rows 1 and 2 have three, so [1,3] and [2,3] stay null.
         // PlayWinOutro draws a wider take range only for row 0.
         Fulana.victorySounds = new string[3, 4];
-        for (int n = 0; n < 4; n++)
+        for (int i = 0; i < 4; i++)
         {
-            Fulana.victorySounds[0, n] = "event:/Fighters/Fulana/Outro/1." + (n + 1);
+            Fulana.victorySounds[0, i] = "event:/Fighters/Fulana/Outro/1." + (i + 1);
         }
-        for (int num5 = 0; num5 < 3; num5++)
+        for (int i = 0; i < 3; i++)
         {
-            Fulana.victorySounds[1, num5] = "event:/Fighters/Fulana/Outro/2." + (num5 + 1);
+            Fulana.victorySounds[1, i] = "event:/Fighters/Fulana/Outro/2." + (i + 1);
         }
-        for (int num6 = 0; num6 < 3; num6++)
+        for (int i = 0; i < 3; i++)
         {
-            Fulana.victorySounds[2, num6] = "event:/Fighters/Fulana/Outro/3." + (num6 + 1);
+            Fulana.victorySounds[2, i] = "event:/Fighters/Fulana/Outro/3." + (i + 1);
         }
-        Fulana.introDietrich = new string[3];
-        for (int num7 = 0; num7 < 3; num7++)
+        Fulana.introDietrich = new string[Fulana.INTRO_DIETRICH_TAKES];
+        for (int i = 0; i < Fulana.INTRO_DIETRICH_TAKES; i++)
         {
-            Fulana.introDietrich[num7] = "event:/Fighters/Fulana/Intro/Dietrich/Dietrich" + num7;
+            Fulana.introDietrich[i] = "event:/Fighters/Fulana/Intro/Dietrich/Dietrich" + i;
         }
-        for (int num8 = 0; num8 < 3; num8++)
+        for (int i = 0; i < 3; i++)
         {
             // introChildren, introSerghei and introGeneral are allocated in their field
             // initializers. introDietrich is allocated here.
-            Fulana.introChildren[0, num8] = "event:/Fighters/Fulana/Intro/FumiBunny/Fulana_OSFumiBunny1." + (num8 + 1);
+            Fulana.introChildren[0, i] = "event:/Fighters/Fulana/Intro/FumiBunny/Fulana_OSFumiBunny1." + (i + 1);
         }
-        for (int num9 = 0; num9 < 3; num9++)
+        for (int i = 0; i < 3; i++)
         {
-            Fulana.introChildren[1, num9] = "event:/Fighters/Fulana/Intro/FumiBunny/Fulana_OSFumiBunny2." + (num9 + 1);
+            Fulana.introChildren[1, i] = "event:/Fighters/Fulana/Intro/FumiBunny/Fulana_OSFumiBunny2." + (i + 1);
         }
-        for (int num10 = 0; num10 < 3; num10++)
+        for (int i = 0; i < 3; i++)
         {
-            Fulana.introSerghei[num10] = "event:/Fighters/Fulana/Intro/Serghei/Fulana_OSSerghei1." + (num10 + 1);
+            Fulana.introSerghei[i] = "event:/Fighters/Fulana/Intro/Serghei/Fulana_OSSerghei1." + (i + 1);
         }
-        for (int num11 = 0; num11 < 7; num11++)
+        for (int i = 0; i < 7; i++)
         {
-            for (int num12 = 0; num12 < 3; num12++)
+            for (int j = 0; j < 3; j++)
             {
-                Fulana.introGeneral[num11, num12] = "event:/Fighters/Fulana/Intro/General/Fulana_OSGeneral" + (num11 + 1) + "." + (num12 + 1);
+                Fulana.introGeneral[i, j] = "event:/Fighters/Fulana/Intro/General/Fulana_OSGeneral" + (i + 1) + "." + (j + 1);
             }
         }
     }
@@ -218,23 +217,23 @@ public class Fulana : Fighter
                     // Clearing mirrorIntro here lets the first intro of the match be any general
                     // one.
                     Fighter.mirrorIntro = -1;
-                    Fighter.mirrorCounts = new int[12];
-                    int num = 0;
+                    Fighter.mirrorCounts = new int[Fulana.MIRROR_COUNT];
+                    int index = 0;
                     // Order matters. PlayInsult draws from a lower range for openers than for
                     // retorts, so retort picks also reach the last entries, VsDietrich1 and
                     // VsDietrich2.
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsFumi4");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsFumi5");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsFumi7");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich3");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich4");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich6");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich7");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsBunny3");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsBunny5");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsBunny6");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich1");
-                    this.mirrorSounds[num++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich2");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsFumi4");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsFumi5");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsFumi7");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich3");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich4");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich6");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich7");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsBunny3");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsBunny5");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsBunny6");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich1");
+                    this.mirrorSounds[index++] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Battle/VsDietrich2");
                     foreach (FMOD.Studio.EventInstance eventInstance in this.mirrorSounds)
                     {
                         eventInstance.setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
@@ -266,9 +265,9 @@ public class Fulana : Fighter
         this.LoadInsults();
         if (!this.audioLoaded)
         {
-            this.damageCounts = new int[9];
-            this.damageSounds = new FMOD.Studio.EventInstance[9];
-            for (int i = 0; i < 9; i++)
+            this.damageCounts = new int[Fulana.DAMAGE_SOUND_COUNT];
+            this.damageSounds = new FMOD.Studio.EventInstance[Fulana.DAMAGE_SOUND_COUNT];
+            for (int i = 0; i < Fulana.DAMAGE_SOUND_COUNT; i++)
             {
                 this.damageSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Damage/Referenced/" + i);
                 this.damageSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
@@ -276,12 +275,12 @@ public class Fulana : Fighter
             this.events.Add(this.damageSounds);
             this.defeatSound = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Damage/DefeatDamage");
             this.defeatSound.setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
-            Fulana.flubCounts = new int[4];
-            this.flubSounds = new FMOD.Studio.EventInstance[4];
-            for (int j = 0; j < 4; j++)
+            Fulana.flubCounts = new int[Fulana.FLUB_SOUND_COUNT];
+            this.flubSounds = new FMOD.Studio.EventInstance[Fulana.FLUB_SOUND_COUNT];
+            for (int i = 0; i < Fulana.FLUB_SOUND_COUNT; i++)
             {
-                this.flubSounds[j] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Flub/" + j);
-                this.flubSounds[j].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
+                this.flubSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Fulana/Flub/" + i);
+                this.flubSounds[i].setCallback(this.quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
             }
             this.events.Add(this.flubSounds);
             this.audioLoaded = true;
@@ -353,10 +352,10 @@ public class Fulana : Fighter
     {
         // Play counts are cleared each round so the weighted picks start fresh. mirrorCounts is
         // not cleared here.
-        Fulana.flubCounts = new int[4];
-        this.damageCounts = new int[9];
-        Fulana.otherCounts = new int[6];
-        Fulana.dissStringCounts = new int[8];
+        Fulana.flubCounts = new int[Fulana.FLUB_SOUND_COUNT];
+        this.damageCounts = new int[Fulana.DAMAGE_SOUND_COUNT];
+        Fulana.otherCounts = new int[Fulana.OTHER_SOUND_COUNT];
+        Fulana.dissStringCounts = new int[Fulana.DISS_STRING_COUNT];
         base.Reset();
         if (base.orientation == Fighter.Orientation.FACING_RIGHT)
         {
@@ -392,9 +391,9 @@ public class Fulana : Fighter
             case Fighter.AnimationType.IDLE:
                 this.animationFrameCount = 4;
                 this.frameLength = new float[this.animationFrameCount];
-                for (int j = 0; j < this.animationFrameCount; j++)
+                for (int i = 0; i < this.animationFrameCount; i++)
                 {
-                    this.frameLength[j] = 0.2f;
+                    this.frameLength[i] = 0.2f;
                 }
                 break;
             // Seven timings shared by both passes: frames -4..-1 use entries 0-3, then frames 0-6
@@ -413,17 +412,17 @@ public class Fulana : Fighter
             case Fighter.AnimationType.HURT:
                 this.animationFrameCount = 1;
                 this.frameLength = new float[this.animationFrameCount];
-                for (int k = 0; k < this.animationFrameCount; k++)
+                for (int i = 0; i < this.animationFrameCount; i++)
                 {
-                    this.frameLength[k] = 0.8f;
+                    this.frameLength[i] = 0.8f;
                 }
                 break;
             case Fighter.AnimationType.LOSE:
                 this.animationFrameCount = 4;
                 this.frameLength = new float[this.animationFrameCount];
-                for (int l = 0; l < this.animationFrameCount; l++)
+                for (int i = 0; i < this.animationFrameCount; i++)
                 {
-                    this.frameLength[l] = 0.1f;
+                    this.frameLength[i] = 0.1f;
                 }
                 break;
             case Fighter.AnimationType.WIN:
@@ -435,9 +434,9 @@ public class Fulana : Fighter
                 }
                 this.animationFrameCount = 11;
                 this.frameLength = new float[this.animationFrameCount];
-                for (int m = 0; m < this.animationFrameCount; m++)
+                for (int i = 0; i < this.animationFrameCount; i++)
                 {
-                    this.frameLength[m] = 0.14f;
+                    this.frameLength[i] = 0.14f;
                 }
                 break;
         }
@@ -459,41 +458,41 @@ public class Fulana : Fighter
         // DTRICK always gets the Dietrich intro.
         if ((opponent.Type == Fighter.FighterType.TATSUFUMI || opponent.Type == Fighter.FighterType.BUNNY) && Randomizer.RandomInt(0, 1) == 0)
         {
-            int index = Randomizer.RandomInt(0, 1);
-            int index2 = Randomizer.RandomInt(0, 2);
-            eventName = Fulana.introChildren[index, index2];
+            int row = Randomizer.RandomInt(0, 1);
+            int take = Randomizer.RandomInt(0, 2);
+            eventName = Fulana.introChildren[row, take];
         }
         else if (opponent.Type == Fighter.FighterType.DTRICK && (GameState.Mode == GameMode.VERSUS_MODE || Randomizer.RandomInt(0, 1) == 0))
         {
-            int index3 = Randomizer.RandomInt(0, 2);
-            eventName = Fulana.introDietrich[index3];
+            int take = Randomizer.RandomInt(0, 2);
+            eventName = Fulana.introDietrich[take];
         }
         else if (opponent.Type == Fighter.FighterType.SERGHEI && Randomizer.RandomInt(0, 1) == 0)
         {
-            int index4 = Randomizer.RandomInt(0, 2);
-            eventName = Fulana.introSerghei[index4];
+            int take = Randomizer.RandomInt(0, 2);
+            eventName = Fulana.introSerghei[take];
         }
         else
         {
-            int num = Randomizer.RandomInt(0, 6);
-            int index5 = Randomizer.RandomInt(0, 2);
+            int intro = Randomizer.RandomInt(0, 6);
+            int take = Randomizer.RandomInt(0, 2);
             // Mirror match: the first Fulana to pick stores her intro. If the second rolls the
             // same one, she rerolls only among the higher general intros until they differ.
             if (opponent.Type == Fighter.FighterType.FULANA)
             {
-                if (num == Fighter.mirrorIntro)
+                if (intro == Fighter.mirrorIntro)
                 {
-                    while (num == Fighter.mirrorIntro)
+                    while (intro == Fighter.mirrorIntro)
                     {
-                        num = Randomizer.RandomInt(4, 6);
+                        intro = Randomizer.RandomInt(4, 6);
                     }
                 }
                 else
                 {
-                    Fighter.mirrorIntro = num;
+                    Fighter.mirrorIntro = intro;
                 }
             }
-            eventName = Fulana.introGeneral[num, index5];
+            eventName = Fulana.introGeneral[intro, take];
         }
         this.ChangeAnimation(Fighter.AnimationType.DISS, Fighter.LoopType.HOLD);
         base.PlayVoice(eventName);
@@ -501,78 +500,72 @@ public class Fulana : Fighter
 
     public override void PlayInsult(Fighter opponent, bool isRetort)
     {
-        int num;
+        int insult;
         // The range depends on the opponent. The play counts are passed in so the pick can use how
         // often each line has already been played.
         if (opponent.Type == Fighter.FighterType.SERGHEI && !isRetort)
         {
-            num = Randomizer.RandomInt(0, 6, Fulana.insultCounts);
+            insult = Randomizer.RandomInt(0, 6, Fulana.insultCounts);
         }
         else if (opponent.Type == Fighter.FighterType.DTRICK && !isRetort)
         {
-            num = Randomizer.RandomInt(0, 4, Fulana.insultCounts);
+            insult = Randomizer.RandomInt(0, 4, Fulana.insultCounts);
         }
         else if (opponent.Type == Fighter.FighterType.FULANA && !isRetort)
         {
             // Mirror openers draw from a smaller range than mirror retorts, which also reach the
             // last two mirror entries.
-            num = Randomizer.RandomInt(0, 9, Fighter.mirrorCounts);
+            insult = Randomizer.RandomInt(0, 9, Fighter.mirrorCounts);
         }
         else if (opponent.Type == Fighter.FighterType.FULANA)
         {
-            num = Randomizer.RandomInt(0, 11, Fighter.mirrorCounts);
+            insult = Randomizer.RandomInt(0, Fulana.MIRROR_COUNT - 1, Fighter.mirrorCounts);
         }
         else
         {
-            num = Randomizer.RandomInt(0, 7, Fulana.insultCounts);
+            insult = Randomizer.RandomInt(0, 7, Fulana.insultCounts);
         }
         switch (opponent.Type)
         {
             case Fighter.FighterType.FULANA:
-                base.PlayEvent(this.mirrorSounds[num]);
+                base.PlayEvent(this.mirrorSounds[insult]);
                 break;
             default:
-                base.PlayEvent(this.insultSounds[num]);
+                base.PlayEvent(this.insultSounds[insult]);
                 break;
         }
         // Counts go to the same table that weighted the pick.
         if (opponent.Type != Fighter.FighterType.FULANA)
         {
-            Fulana.insultCounts[num]++;
+            Fulana.insultCounts[insult]++;
         }
         else
         {
-            Fighter.mirrorCounts[num]++;
+            Fighter.mirrorCounts[insult]++;
         }
-        Debug.Log(string.Concat(new object[]
-        {
-            "Fulana - Played Insult ",
-            num,
-            " against ",
-            opponent.Type
-        }));
+        Debug.Log("Fulana - Played Insult " + insult + " against " + opponent.Type);
         this.ChangeAnimation(Fighter.AnimationType.DISS, Fighter.LoopType.HOLD);
         // The Subtitle is only constructed, not stored, so it gets the same line index as the
         // sound.
-        new Subtitle(Fighter.FighterType.FULANA, LineType.INSULT, num, opponent.Type);
+        new Subtitle(Fighter.FighterType.FULANA, LineType.INSULT, insult, opponent.Type);
 
     }
 
     public override void PlayFlub(Fighter opponent, bool isRetort)
     {
-        int num;
+        int flub;
         // Openers draw from a smaller flub range than retorts.
         if (!isRetort)
         {
-            num = Randomizer.RandomInt(0, 2, Fulana.flubCounts);
+            flub = Randomizer.RandomInt(0, 2, Fulana.flubCounts);
         }
         else
         {
-            num = Randomizer.RandomInt(0, 3, Fulana.flubCounts);
+            flub = Randomizer.RandomInt(0, 3, Fulana.flubCounts);
         }
-        base.PlayEvent(this.flubSounds[num]);
-        Fulana.flubCounts[num]++;
-        Debug.Log("Fulana - Played Flub " + num);
+        base.PlayEvent(this.flubSounds[flub]);
+        Fulana.flubCounts[flub]++;
+        Debug.Log("Fulana - Played Flub " + flub);
         this.ChangeAnimation(Fighter.AnimationType.DISS, Fighter.LoopType.HOLD);
     }
 
@@ -582,9 +575,9 @@ public class Fulana : Fighter
         if (damage >= 40)
         {
             this.ChangeAnimation(Fighter.AnimationType.HURT, Fighter.LoopType.GESTURE);
-            int num = Randomizer.RandomInt(0, 8, this.damageCounts);
-            base.PlayEvent(this.damageSounds[num]);
-            this.damageCounts[num]++;
+            int index = Randomizer.RandomInt(0, Fulana.DAMAGE_SOUND_COUNT - 1, this.damageCounts);
+            base.PlayEvent(this.damageSounds[index]);
+            this.damageCounts[index]++;
         }
     }
 
@@ -597,24 +590,24 @@ public class Fulana : Fighter
     public override void PlayWinOutro(Fighter opponent)
     {
         // Row 0 has four takes and the other rows three, so the take range depends on the row.
-        int index = Randomizer.RandomInt(0, 2);
-        int index2 = 0;
-        if (index > 0)
+        int row = Randomizer.RandomInt(0, 2);
+        int take = 0;
+        if (row > 0)
         {
-            index2 = Randomizer.RandomInt(0, 2);
+            take = Randomizer.RandomInt(0, 2);
         }
         else
         {
-            index2 = Randomizer.RandomInt(0, 3);
+            take = Randomizer.RandomInt(0, 3);
         }
-        base.PlayVoice(Fulana.victorySounds[index, index2]);
+        base.PlayVoice(Fulana.victorySounds[row, take]);
         this.ChangeAnimation(Fighter.AnimationType.WIN, Fighter.LoopType.LOOP);
     }
 
     public override void PlayLoseOutro(Fighter opponent)
     {
-        int num = Randomizer.RandomInt(0, 1);
-        if (num == 0)
+        int coin = Randomizer.RandomInt(0, 1);
+        if (coin == 0)
         {
             base.PlayVoice("event:/Fighters/Fulana/Outro/Fulana_Defeat1.1");
         }
@@ -628,35 +621,35 @@ public class Fulana : Fighter
     public override string GetDissString(Fighter opponent, int totalBeats)
     {
         // The count goes up before the beat check, even when the result is "ERROR".
-        int num = Randomizer.RandomInt(0, 7, Fulana.dissStringCounts);
-        Fulana.dissStringCounts[num]++;
+        int index = Randomizer.RandomInt(0, Fulana.DISS_STRING_COUNT - 1, Fulana.dissStringCounts);
+        Fulana.dissStringCounts[index]++;
         // Each beat count maps to one DISS_STRINGS row whose entries are that many characters
         // wide. Against BUNNY, one entry per row is swapped for a same-width word.
         if (totalBeats == 4)
         {
-            if (num == 1 && opponent.Type == Fighter.FighterType.BUNNY)
+            if (index == 1 && opponent.Type == Fighter.FighterType.BUNNY)
             {
                 return "FEA ";
             }
-            return Fulana.DISS_STRINGS[0, num];
+            return Fulana.DISS_STRINGS[0, index];
         }
         else if (totalBeats == 8)
         {
-            if (num == 0 && opponent.Type == Fighter.FighterType.BUNNY)
+            if (index == 0 && opponent.Type == Fighter.FighterType.BUNNY)
             {
                 return "ESTUPIDA";
             }
-            return Fulana.DISS_STRINGS[1, num];
+            return Fulana.DISS_STRINGS[1, index];
         }
         else
         {
             if (totalBeats == 16)
             {
-                if (num == 0 && opponent.Type == Fighter.FighterType.BUNNY)
+                if (index == 0 && opponent.Type == Fighter.FighterType.BUNNY)
                 {
                     return " FOLLATE UN PEZ ";
                 }
-                return Fulana.DISS_STRINGS[2, num];
+                return Fulana.DISS_STRINGS[2, index];
             }
             // Any beat count other than 4, 8 or 16 gets this text.
             return "ERROR";
@@ -689,7 +682,7 @@ public class Fulana : Fighter
     {
         get
         {
-            return new Vector2(128f, 150f);
+            return new Vector2(Fulana.CELL_WIDTH, Fulana.CELL_HEIGHT);
         }
     }
 
@@ -859,13 +852,13 @@ public class Fulana : Fighter
 
     private static int[] dissStringCounts = null;
 
-    private FMOD.Studio.EventInstance[] flubSounds = new FMOD.Studio.EventInstance[4];
+    private FMOD.Studio.EventInstance[] flubSounds = new FMOD.Studio.EventInstance[Fulana.FLUB_SOUND_COUNT];
 
     private FMOD.Studio.EventInstance[] damageSounds = null;
 
     private FMOD.Studio.EventInstance[] insultSounds = new FMOD.Studio.EventInstance[8];
 
-    private FMOD.Studio.EventInstance[] mirrorSounds = new FMOD.Studio.EventInstance[12];
+    private FMOD.Studio.EventInstance[] mirrorSounds = new FMOD.Studio.EventInstance[Fulana.MIRROR_SOUNDS];
 
     private const int VICTORY_SOUNDS_COUNT = 3;
 
