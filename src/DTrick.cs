@@ -21,15 +21,15 @@ public class DTrick : Fighter
 		{ "  TARD", "  DORK", "  FOOL", "  LAME", "  UGLY", "SLOW", "DUMB" }
 	};
 
-	private FMOD.Studio.EventInstance[] introSounds = new FMOD.Studio.EventInstance[18];
+	private FMOD.Studio.EventInstance[] introSounds = new FMOD.Studio.EventInstance[INTRO_SOUND_COUNT];
 	private FMOD.Studio.EventInstance introResponseSerghei;
 	private const int INTRO_CONVERSATION_SERGEY = 12;
 	private const int INTRO_CONVERSATION_RESPONSE_SERGEY = 13;
 	private const int INTRO_CONVERSATION_FULANA = 5;
 	private const int INTRO_STAG_SOUND = 10;
-	private FMOD.Studio.EventInstance[] flubs = new FMOD.Studio.EventInstance[9];
+	private FMOD.Studio.EventInstance[] flubs = new FMOD.Studio.EventInstance[FLUB_SOUND_COUNT];
 	private FMOD.Studio.EventInstance[] insultSounds = new FMOD.Studio.EventInstance[8];
-	private FMOD.Studio.EventInstance[] mirrorSounds = new FMOD.Studio.EventInstance[12];
+	private FMOD.Studio.EventInstance[] mirrorSounds = new FMOD.Studio.EventInstance[MIRROR_SOUND_COUNT];
 	private FMOD.Studio.EventInstance[] intros = new FMOD.Studio.EventInstance[1];
 
 	private static Sprite[] dtrickSprite = null;
@@ -209,7 +209,7 @@ public class DTrick : Fighter
 				// Mirror matches use the shared Fighter.mirrorCounts and the 12 mirror lines
 				// instead of insultSounds. The insult array is then left empty and is not added to
 				// events.
-				Fighter.mirrorCounts = new int[12];
+				Fighter.mirrorCounts = new int[MIRROR_SOUND_COUNT];
 				foreach (FMOD.Studio.EventInstance e in mirrorSounds)
 				{
 					if (e != null)
@@ -217,7 +217,7 @@ public class DTrick : Fighter
 						e.release();
 					}
 				}
-				for (int i = 0; i < 12; i++)
+				for (int i = 0; i < MIRROR_SOUND_COUNT; i++)
 				{
 					mirrorSounds[i] = FMODUnity.RuntimeManager.CreateInstance("event:/Fighters/Dietrich/Battle/Dietrich/" + i.ToString());
 					mirrorSounds[i].setCallback(quoteEvent, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
@@ -426,10 +426,10 @@ public class DTrick : Fighter
 	/// result must stay below 7, because the left-facing path adds 7.
 	/// </summary>
 	private int GetHackFrame() {
-		if (AnimationFrame < INTRO_SOUND_COUNT) {
+		if (AnimationFrame < 18) {
 			return AnimationFrame % 2;
 		}
-		return AnimationFrame - INTRO_SOUND_COUNT + 2;
+		return AnimationFrame - 18 + 2;
 	}
 
     public override void Reset()
@@ -480,9 +480,9 @@ public class DTrick : Fighter
                 animationFrameCount = 1;
                 frameLength = new float[animationFrameCount];
 
-                for (int ass = 0; ass < animationFrameCount; ass++)
+                for (int i = 0; i < animationFrameCount; i++)
                 {
-                    frameLength[ass] = 0.8f;
+                    frameLength[i] = 0.8f;
                 }
                 break;
             case AnimationType.IDLE:
@@ -494,17 +494,16 @@ public class DTrick : Fighter
                     frameLength[i] = 0.18f;
                 }
 
-                // The idle hold frames 0, 6, 12 and 18 last 1.6 s, and frames 19 to 22 last 0.14
-                // s. The named constants here are used only for their values (18, 19, 20, 22) as
-                // frame indices. Changing those constants would move these timings.
+                // The idle hold frames 0, 6, 12 and 18 last 1.6 s, and frames 19 to 22 last
+                // 0.14 s.
                 frameLength[0] = 1.6f;
                 frameLength[6] = 1.6f;
                 frameLength[12] = 1.6f;
-                frameLength[INTRO_SOUND_COUNT] = 1.6f;
-                frameLength[OUTRO_TUTORIAL_SOUND] = 0.14f;
-                frameLength[OUTRO_LOSE_SOUND] = 0.14f;
+                frameLength[18] = 1.6f;
+                frameLength[19] = 0.14f;
+                frameLength[20] = 0.14f;
                 frameLength[21] = 0.14f;
-                frameLength[OUTRO_SOUND_COUNT] = 0.14f;
+                frameLength[22] = 0.14f;
                 break;
             case AnimationType.LOSE:
                 animationFrameCount = 6;
@@ -576,7 +575,7 @@ public class DTrick : Fighter
         }
         else if (opponent.Type == FighterType.STAG && !isRetort)
         {
-            insult = Randomizer.RandomInt(0, OTHER_HURT_SOUND + 6, insultCounts);
+            insult = Randomizer.RandomInt(0, 6, insultCounts);
         }
         else if (opponent.Type == FighterType.DTRICK && !isRetort)
         {

@@ -153,10 +153,9 @@ public class Serghei : Fighter
 
         sergheiSprite = Resources.LoadAll<Sprite>("Fighters/Sergey");
         sergheiAltSprite = Resources.LoadAll<Sprite>("Fighters/Sergey Alt");
-        // The row count is 15 even though it reuses OUTRO_SOUND_COUNT; it only has to cover the
-        // highest row written, which is 13.
-        spriteRectangles = new Sprite[OUTRO_SOUND_COUNT, 6];
-        altRectangles = new Sprite[OUTRO_SOUND_COUNT, 6];
+        // The row count only has to cover the highest row written, which is 13.
+        spriteRectangles = new Sprite[15, 6];
+        altRectangles = new Sprite[15, 6];
         // Column 1 takes sheet cells 0 to 13: rows 0 to 6 face right and rows 7 to 13 face left.
         // The frame handler reaches the left rows by adding 7.
         for (int i = 0; i < 14; i++)
@@ -272,11 +271,11 @@ public class Serghei : Fighter
         insultSounds = new EventInstance[8];
         insultCounts = new int[8];
 
-        Fighter oppFlag = GameState.PlayerTwo;
+        Fighter opponent = GameState.PlayerTwo;
         if (GameState.PlayerTwo == this)
-            oppFlag = GameState.PlayerOne;
+            opponent = GameState.PlayerOne;
 
-        switch (oppFlag.Type)
+        switch (opponent.Type)
         {
             case FighterType.DTRICK:
                 for (int i = 0; i < 8; i++)
@@ -355,7 +354,7 @@ public class Serghei : Fighter
                 }
                 break;
         }
-        if (oppFlag.Type != FighterType.SERGHEI)
+        if (opponent.Type != FighterType.SERGHEI)
             events.Add(insultSounds);
     }
 
@@ -587,7 +586,7 @@ public class Serghei : Fighter
                 {
                     while (i == mirrorIntro)
                     {
-                        i = Randomizer.RandomInt(3, MIRROR_COUNT - 1);
+                        i = Randomizer.RandomInt(3, INTRO_SOUND_COUNT - 1);
                     }
                 }
                 else
@@ -620,11 +619,11 @@ public class Serghei : Fighter
                 // The top index depends on the opponent: 5 for a non-retort against Tatsufumi, 6
                 // for Stag (so 7 stays the story opener), 9 for the eleven mirror lines, and 7 for
                 // everyone else.
-                i = Randomizer.RandomInt(0, MIRROR_COUNT - 6, insultCounts);
+                i = Randomizer.RandomInt(0, 5, insultCounts);
             }
             else if (opponent.Type == FighterType.STAG)
             {
-                i = Randomizer.RandomInt(0, MIRROR_COUNT - 5, insultCounts);
+                i = Randomizer.RandomInt(0, 6, insultCounts);
             }
             else if (opponent.Type == FighterType.SERGHEI)
             {
@@ -632,7 +631,7 @@ public class Serghei : Fighter
             }
             else
             {
-                i = Randomizer.RandomInt(0, MIRROR_COUNT - 4, insultCounts);
+                i = Randomizer.RandomInt(0, 7, insultCounts);
             }
 
             switch (opponent.Type)

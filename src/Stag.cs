@@ -28,7 +28,7 @@ public class Stag : Fighter {
     private EventInstance[] insultSounds = new EventInstance[DISS_STRING_COUNT];
     public static bool loadedBank = false;
 
-    private EventInstance[] intros = new EventInstance[OTHER_SOUND_COUNT];
+    private EventInstance[] intros = new EventInstance[1];
 
     static Sprite[] stagSprite = null;
     static Sprite[] stagAltSprite = null;
@@ -93,14 +93,14 @@ public class Stag : Fighter {
 
         // The first index is the frame and the second is the animation column. Rows 0-4 are
         // right-facing frames and rows 5-9 are left-facing frames, because the frame handler adds
-        // 5 when facing left. The row count reuses INTRO_SOUND_COUNT (11) only as a size.
-        spriteRectangles = new Sprite[INTRO_SOUND_COUNT, 6];
-        altRectangles = new Sprite[INTRO_SOUND_COUNT, 6];
+        // 5 when facing left.
+        spriteRectangles = new Sprite[11, 6];
+        altRectangles = new Sprite[11, 6];
 
 
         // Sheet sprites 0-9 fill column 1 at rows 0-9, so that animation gets five frames per
         // facing.
-        for (int i = 0; i < INTRO_FULANA_SOUND; i++)
+        for (int i = 0; i < 10; i++)
         {
             spriteRectangles[i, 1] = stagSprite[i];
             altRectangles[i, 1] = stagAltSprite[i];
@@ -108,9 +108,9 @@ public class Stag : Fighter {
         
         // Sheet sprites 10-11 go to column 2. The jump of 4 maps them to rows 0 and 5, giving one
         // frame per facing.
-        for (int i = INTRO_FULANA_SOUND; i < (INTRO_FULANA_SOUND + 2); i++)
+        for (int i = 10; i < 12; i++)
         {
-            int j = i - INTRO_FULANA_SOUND;
+            int j = i - 10;
 
             if (j > 0)
                 j += 4;
@@ -121,9 +121,9 @@ public class Stag : Fighter {
 
         // Sheet sprites 12-15 go to column 3. The jump of 3 after the first two maps them to rows
         // 0, 1, 5 and 6, giving two frames per facing.
-        for (int i = (INTRO_FULANA_SOUND + 2); i < (INTRO_FULANA_SOUND + 6); i++)
+        for (int i = 12; i < 16; i++)
         {
-            int j = i - (INTRO_FULANA_SOUND + 2);
+            int j = i - 12;
 
             if (j > 1)
                 j += 3;
@@ -134,9 +134,9 @@ public class Stag : Fighter {
 
         // Sheet sprites 16-19 go to column 4 at rows 0, 1, 5 and 6, in the same two-per-facing
         // layout.
-        for (int i = (INTRO_FULANA_SOUND + 6); i < (INTRO_FULANA_SOUND + 10); i++)
+        for (int i = 16; i < 20; i++)
         {
-            int j = i - (INTRO_FULANA_SOUND + 6);
+            int j = i - 16;
 
             if (j > 1)
                 j += 3;
@@ -147,9 +147,9 @@ public class Stag : Fighter {
         }
 
         // Sheet sprites 20-21 go to column 5 at rows 0 and 5, one frame per facing.
-        for (int i = (INTRO_FULANA_SOUND + 10); i < (INTRO_FULANA_SOUND + 12); i++)
+        for (int i = 20; i < 22; i++)
         {
-            int j = i - (INTRO_FULANA_SOUND + 10);
+            int j = i - 20;
 
             if (j > 0)
                 j += 4;
@@ -157,9 +157,9 @@ public class Stag : Fighter {
             altRectangles[j, 5] = stagAltSprite[i];
         }
         // LoadInsults and Reset replace these arrays, with DISS_STRING_COUNT entries each.
-        dissStringCounts = new int[INTRO_FULANA_SOUND - 2];
+        dissStringCounts = new int[DISS_STRING_COUNT];
 
-        insultCounts = new int[INTRO_FULANA_SOUND - 2];
+        insultCounts = new int[DISS_STRING_COUNT];
         
         flubCounts = new int[FLUB_SOUND_COUNT];
         for (int i = 0; i < FLUB_SOUND_COUNT; i++)
@@ -214,7 +214,7 @@ public class Stag : Fighter {
                 opponent = GameState.PlayerOne;
             }
 
-            intros = new EventInstance[OTHER_SOUND_COUNT];
+            intros = new EventInstance[1];
 
             // In story mode, Tatsufumi and Fulana each get a dedicated intro instead of a random
             // one.
@@ -399,8 +399,8 @@ public class Stag : Fighter {
     }
 
     /// <summary>
-    /// Animations without a case keep the previous frameLength array. Line 419 then indexes that
-    /// old array.
+    /// Animations without a case keep the previous frameLength array. The timer read below then
+    /// indexes that old array.
     /// </summary>
     public override void ChangeAnimation(AnimationType newAnimation, LoopType loop) {
 
@@ -485,7 +485,7 @@ public class Stag : Fighter {
         {
             //NORMAL INSULT GENERATION 
             // ===================================================================
-            coin = Randomizer.RandomInt(0, INTRO_FULANA_SOUND - 3, insultCounts);
+            coin = Randomizer.RandomInt(0, DISS_STRING_COUNT - 1, insultCounts);
 
             PlayEvent(insultSounds[coin]);
             insultCounts[coin]++;
