@@ -2544,19 +2544,19 @@ public class Battle : MonoBehaviour
                     }
 
                     // Set the beat's arrow color to the color of the audio thump, assuming it hit a note.
-                    if (Math.Abs(newBeatDeviation) < 0.05f)               // Is this the closest it can get to -1.0 seconds?
+                    if (Math.Abs(newBeatDeviation) < PLAYER_PERFECT_THRESHOLD)               // Is this the closest it can get to -1.0 seconds?
                     {
                         feedback = FeedbackType.PERFECT;
                         dissPoints += PERFECT_POINTS;
                         BattleFunctions.scoreSubtotal += 10;                               // Increase for score during setup phase
                     }
-                    else if (Math.Abs(newBeatDeviation) < 0.15f)
+                    else if (Math.Abs(newBeatDeviation) < PLAYER_GREAT_THRESHOLD)
                     {
                         feedback = FeedbackType.GREAT;
                         dissPoints += GREAT_POINTS;
                         BattleFunctions.scoreSubtotal += 5;                               // Increase for score during setup phase
                     }
-                    else if (Math.Abs(newBeatDeviation) < 0.25f)
+                    else if (Math.Abs(newBeatDeviation) < PLAYER_GOOD_THRESHOLD)
                     {
                         feedback = FeedbackType.GOOD;
                         dissPoints += GOOD_POINTS;
@@ -3301,15 +3301,15 @@ public class Battle : MonoBehaviour
     /// <returns>Announcer text</returns>
     private string AnnouncerResult(int damage, bool isRetort)
     {
-        int popMax;
+        int pick;
         if (isRetort)
         {
             if (damage > GREAT_POINTS)
             {
-                popMax = Randomizer.RandomInt(0, popBurnCounts.Length - 1, popBurnCounts);
-                popBurnCounts[popMax]++;
+                pick = Randomizer.RandomInt(0, popBurnCounts.Length - 1, popBurnCounts);
+                popBurnCounts[pick]++;
 
-                switch (popMax)
+                switch (pick)
                 {
                     case 0:
                         {
@@ -3348,10 +3348,10 @@ public class Battle : MonoBehaviour
             }
             else if (damage >= GOOD_ENOUGH_POINTS)
             {
-                popMax = Randomizer.RandomInt(0, popDissCounts.Length - 1, popDissCounts);
-                popDissCounts[popMax]++;
+                pick = Randomizer.RandomInt(0, popDissCounts.Length - 1, popDissCounts);
+                popDissCounts[pick]++;
 
-                switch (popMax)
+                switch (pick)
                 {
                     case 0:
                         {
@@ -3389,10 +3389,10 @@ public class Battle : MonoBehaviour
             }
             else
             {
-                popMax = Randomizer.RandomInt(0, popLameCounts.Length - 1, popLameCounts);
-                popLameCounts[popMax]++;
+                pick = Randomizer.RandomInt(0, popLameCounts.Length - 1, popLameCounts);
+                popLameCounts[pick]++;
 
-                switch (popMax)
+                switch (pick)
                 {
                     case 0:
                         {
@@ -3435,10 +3435,10 @@ public class Battle : MonoBehaviour
         {
             if (damage > GREAT_POINTS)
             {
-                popMax = Randomizer.RandomInt(0, popBurnCounts.Length - 1, popBurnCounts);
-                popBurnCounts[popMax]++;
+                pick = Randomizer.RandomInt(0, popBurnCounts.Length - 1, popBurnCounts);
+                popBurnCounts[pick]++;
 
-                switch (popMax)
+                switch (pick)
                 {
                     case 0:
                         {
@@ -3477,10 +3477,10 @@ public class Battle : MonoBehaviour
             }
             else if (damage >= GOOD_ENOUGH_POINTS)
             {
-                popMax = Randomizer.RandomInt(0, popDissCounts.Length - 1, popDissCounts);
-                popDissCounts[popMax]++;
+                pick = Randomizer.RandomInt(0, popDissCounts.Length - 1, popDissCounts);
+                popDissCounts[pick]++;
 
-                switch (popMax)
+                switch (pick)
                 {
                     case 0:
                         {
@@ -3520,10 +3520,10 @@ public class Battle : MonoBehaviour
             {
                 // The first-diss lame list draws from a narrower upper bound than the retort list.
                 // This keeps the two comeback lines out of calls on a first diss.
-                popMax = Randomizer.RandomInt(0, popLameCounts.Length - 3, popLameCounts);
-                popLameCounts[popMax]++;
+                pick = Randomizer.RandomInt(0, popLameCounts.Length - 3, popLameCounts);
+                popLameCounts[pick]++;
                 
-                switch (popMax)
+                switch (pick)
                 {
                     case 0:
                         {

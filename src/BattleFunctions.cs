@@ -52,9 +52,6 @@ public static class BattleFunctions {
     //Caps relative to 100 points/bar
     private const float CORRECT_LETTER_CHANCE = 0.85f;
 
-    /// <summary>
-    /// PlayerDeviation also uses NORMAL_COMBO (0.25) as the upper bound for a GOOD rating.
-    /// </summary>
     private const float EASIEST_COMBO = 0.25f;
     private const float EASY_COMBO = 0.25f;
     private const float NORMAL_COMBO = 0.25f;
@@ -64,9 +61,6 @@ public static class BattleFunctions {
     private const float EASIEST_DIFFICULTY = -0.4f;
     private const float EASY_DIFFICULTY = -0.2f;
     private const float NORMAL_DIFFICULTY = 0.0f;
-    /// <summary>
-    /// PlayerDeviation also uses HARD_DIFFICULTY (0.15) as the upper bound for a GREAT rating.
-    /// </summary>
     private const float HARD_DIFFICULTY = 0.15f;
     private const float HARDEST_DIFFICULTY = 0.3f;
 
@@ -371,19 +365,19 @@ public static class BattleFunctions {
             } else if(GameState.DifficultyModifier < -0.1f) {
                 if (Mathf.Abs(deviation) < 0.1f) deviation = 0.04f;
                 else if (Mathf.Abs(deviation) <= 0.2f) deviation = 0.14f;
-                else if (Mathf.Abs(deviation) <= HARDEST_DIFFICULTY) deviation = 0.24f;
+                else if (Mathf.Abs(deviation) <= 0.3f) deviation = 0.24f;
             } else if(GameState.PlayerOne.Type == Fighter.FighterType.STAG) { //STAG Luck factor
-                if (Mathf.Abs(deviation) < NORMAL_COMBO && Mathf.Abs(deviation) > HARD_DIFFICULTY) deviation -= Mathf.Sign(deviation) * 0.05f;
+                if (Mathf.Abs(deviation) < Battle.PLAYER_GOOD_THRESHOLD && Mathf.Abs(deviation) > Battle.PLAYER_GREAT_THRESHOLD) deviation -= Mathf.Sign(deviation) * 0.05f;
             }
-        } else if (GameState.Mode == GameMode.VERSUS_MODE && isStag && Mathf.Abs(deviation) < NORMAL_COMBO && Mathf.Abs(deviation) > HARD_DIFFICULTY) {
+        } else if (GameState.Mode == GameMode.VERSUS_MODE && isStag && Mathf.Abs(deviation) < Battle.PLAYER_GOOD_THRESHOLD && Mathf.Abs(deviation) > Battle.PLAYER_GREAT_THRESHOLD) {
             deviation -= Mathf.Sign(deviation) * 0.05f;
         }
         // Ratings by |deviation|: below 0.05 is PERFECT, below 0.15 is GREAT, below 0.25 is GOOD,
         // anything else is Miss. They are logged only. The caller receives the deviation itself.
         string dissQuality = "Miss";
-        if (Mathf.Abs(deviation) < 0.05f) dissQuality = "PERFECT";
-        else if (Mathf.Abs(deviation) < HARD_DIFFICULTY) dissQuality = "GREAT";
-        else if (Mathf.Abs(deviation) < NORMAL_COMBO) dissQuality = "GOOD";
+        if (Mathf.Abs(deviation) < Battle.PLAYER_PERFECT_THRESHOLD) dissQuality = "PERFECT";
+        else if (Mathf.Abs(deviation) < Battle.PLAYER_GREAT_THRESHOLD) dissQuality = "GREAT";
+        else if (Mathf.Abs(deviation) < Battle.PLAYER_GOOD_THRESHOLD) dissQuality = "GOOD";
         UnityEngine.Debug.Log("Deviation: " + deviation + ", " + dissQuality);
         return deviation;
     }
