@@ -189,20 +189,20 @@ public class CharacterSelect : MonoBehaviour {
             // values UpdateMatchPrefs writes: 0.3 gives 4, 0.15 gives 3, 0 gives 2, -0.2 gives 1,
             // -0.4 gives 0.
             if( GameState.DifficultyModifier >= 0.2f ) {
-                difficultySelection = 4;
+                difficultySelection = HARDEST_DIFFICULTY;
 
             }
             else if( GameState.DifficultyModifier >= 0.05f ) {
-                difficultySelection = 3;
+                difficultySelection = HARD_DIFFICULTY;
             }
             else if( GameState.DifficultyModifier >= -0.05f ) {
-                difficultySelection = 2;
+                difficultySelection = NORMAL_DIFFICULTY;
             }
             else if( GameState.DifficultyModifier >= -0.25f ) {
-                difficultySelection = 1;
+                difficultySelection = EASY_DIFFICULTY;
             }
             else {
-                difficultySelection = 0;
+                difficultySelection = EASIEST_DIFFICULTY;
             }
 
 
@@ -487,7 +487,7 @@ public class CharacterSelect : MonoBehaviour {
             else if( DiffAdjust ) {
                 if( GameState.Mode == GameMode.STORY_MODE ) {
                     difficultySelection++;
-                    if( difficultySelection > 4 ) {
+                    if( difficultySelection > HARDEST_DIFFICULTY ) {
                         difficultySelection = EASIEST_DIFFICULTY;
                     }
                 }

@@ -201,12 +201,12 @@ public static class GameState
 	// Story mode opponents per player one fighter, indexed by fighter type
 	public static readonly int[,] MATCH_ORDER =
 	{
-		{0x03, 0x04, 0x01, 0x02, 0x05},  // Bunny
-		{0x02, 0x00, 0x04, 0x03, 0x05},  // Fulana
-		{0x03, 0x00, 0x01, 0x04, 0x05},  // Serghei
-		{0x04, 0x00, 0x01, 0x02, 0x05},  // Fumi
-		{0x00, 0x01, 0x02, 0x04, 0x05},  // Dietrich
-		{0x01, 0x02, 0x04, 0x00, 0x03}   // Stag
+		{Fighter.TATSU, Fighter.D_TRICK, Fighter.FULANA, Fighter.SERGHEI, Fighter.STAG},  // Bunny
+		{Fighter.SERGHEI, Fighter.BUNNY, Fighter.D_TRICK, Fighter.TATSU, Fighter.STAG},  // Fulana
+		{Fighter.TATSU, Fighter.BUNNY, Fighter.FULANA, Fighter.D_TRICK, Fighter.STAG},  // Serghei
+		{Fighter.D_TRICK, Fighter.BUNNY, Fighter.FULANA, Fighter.SERGHEI, Fighter.STAG},  // Fumi
+		{Fighter.BUNNY, Fighter.FULANA, Fighter.SERGHEI, Fighter.D_TRICK, Fighter.STAG},  // Dietrich
+		{Fighter.FULANA, Fighter.SERGHEI, Fighter.D_TRICK, Fighter.BUNNY, Fighter.TATSU}   // Stag
 	};
 
 	/// <summary>
