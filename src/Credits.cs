@@ -134,7 +134,7 @@ public class Credits : MonoBehaviour {
     public Image[] scoreSprites;
     public Sprite[] littlePortraits;
     public Sprite[] littleAltPortraits;
-    bool transiton;
+    bool transition;
     /// <summary>
     /// Awake hides all epilogue UI and subscribes to the music events before Start calls
     /// Music.PlayCredits, so no cue can arrive while the UI is still visible or the handlers are
@@ -636,14 +636,14 @@ public class Credits : MonoBehaviour {
     }
 
     void Update() {
-        // The transiton flag makes Enter act only once, since the scene change may take more than
+        // The transition flag makes Enter act only once, since the scene change may take more than
         // a frame.
-        if (Input.GetKeyDown(KeyCode.Return) && !transiton) {
+        if (Input.GetKeyDown(KeyCode.Return) && !transition) {
             if (epilogueText.enabled) {
                 // This stops any narration fades still running on the text.
                 epilogueText.DOKill();
             }
-            transiton = true;
+            transition = true;
             if (GalleryManager.returnToGallery) {
                 GameState.GoToGallery(null);
             }

@@ -265,7 +265,7 @@ public class GalleryManager : MonoBehaviour
     /// loop wraps at them.
     /// </summary>
     private static int[] SELECT_SOUNDS = new int[6] { 5, 3, SERG_SOUNDS_COUNT, 4, DIETRICH_SOUNDS_COUNT, 3 };
-    private static EventInstance[] sergheiSounds = new EventInstance[10];
+    private static EventInstance[] sergheiSounds = new EventInstance[SERG_SOUNDS_COUNT];
 
     /// <summary>
     /// Held in a static field so the delegate passed to FMOD is not garbage collected while native
@@ -333,8 +333,7 @@ public class GalleryManager : MonoBehaviour
             fulanaSelect[i].setCallback(selectCallback, FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER);
         }
 
-        // Serghei's lines are named individually, so the array is filled by hand; its size 10
-        // matches SERG_SOUNDS_COUNT.
+        // Serghei's lines are named individually, so the array is filled by hand.
         sergheiSounds[0] = RuntimeManager.CreateInstance("event:/FighterSelection/SergheiSelect/8");
         sergheiSounds[1] = RuntimeManager.CreateInstance("event:/FighterSelection/SergheiSelect/9");
         sergheiSounds[2] = RuntimeManager.CreateInstance("event:/FighterSelection/SergheiSelect/10");
@@ -380,10 +379,9 @@ public class GalleryManager : MonoBehaviour
         {
             if(type == FMOD.Studio.EVENT_CALLBACK_TYPE.TIMELINE_MARKER)
             {
-                IntPtr intPtr = parameters;
-                FMOD.Studio.TIMELINE_MARKER_PROPERTIES timelineMarkerProps = (FMOD.Studio.TIMELINE_MARKER_PROPERTIES)System.Runtime.InteropServices.Marshal.PtrToStructure(intPtr, typeof(FMOD.Studio.TIMELINE_MARKER_PROPERTIES));
+                FMOD.Studio.TIMELINE_MARKER_PROPERTIES timelineMarkerProps = (FMOD.Studio.TIMELINE_MARKER_PROPERTIES)System.Runtime.InteropServices.Marshal.PtrToStructure(parameters, typeof(FMOD.Studio.TIMELINE_MARKER_PROPERTIES));
                 // Only the marker named "DoneTalking" counts; other markers are ignored.
-                if((string)timelineMarkerProps.name == "DoneTalking")
+                if(timelineMarkerProps.name == "DoneTalking")
                 {
                     if(onDoneTalking != null)
                     {
