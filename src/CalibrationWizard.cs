@@ -181,17 +181,17 @@ public class CalibrationWizard : MonoBehaviour
           {
             // Lower the latency a little bit to make it come sooner
             GameState.Latency = GameState.Latency - PERFECT_THRESHOLD;
-            if (GameState.Latency < (-3))
+            if (GameState.Latency < GameState.MIN_LATENCY)
             {
-              GameState.Latency = -3;
+              GameState.Latency = GameState.MIN_LATENCY;
             }
           }
           else
           {
             GameState.Latency = GameState.Latency + PERFECT_THRESHOLD;
-            if (GameState.Latency > 3)
+            if (GameState.Latency > GameState.MAX_LATENCY)
             {
-              GameState.Latency = 3;
+              GameState.Latency = GameState.MAX_LATENCY;
             }
           }
           Debug.Log(string.Format("Set Latency to {0}", GameState.Latency));

@@ -1122,13 +1122,13 @@ public class TitleManager : MonoBehaviour
                     // voice changes are only stored.
                     Music.UpdateTitleVolume();
                 }
-                else if (volLatency.isOn && GameState.Latency > -3f)
+                else if (volLatency.isOn && GameState.Latency > GameState.MIN_LATENCY)
                 {
                     Music.Cursor();
                     GameState.Latency -= 0.05f;
-                    if(GameState.Latency < -3f)
+                    if(GameState.Latency < GameState.MIN_LATENCY)
                     {
-                        GameState.Latency = -3f;
+                        GameState.Latency = GameState.MIN_LATENCY;
                     }
                     calAudioLabel.text = string.Format("LATENCY: {0:0.00}", GameState.Latency);
                 }
@@ -1166,13 +1166,13 @@ public class TitleManager : MonoBehaviour
                     volMusicLabel.text = string.Format("MUSIC: {0:F0}", GameState.MusicVolume * 10);
                     Music.UpdateTitleVolume();
                 }
-                else if (volLatency.isOn && GameState.Latency < 3f)
+                else if (volLatency.isOn && GameState.Latency < GameState.MAX_LATENCY)
                 {
                     Music.Cursor();
                     GameState.Latency += 0.05f;
-                    if (GameState.Latency > 3f)
+                    if (GameState.Latency > GameState.MAX_LATENCY)
                     {
-                        GameState.Latency = 3f;
+                        GameState.Latency = GameState.MAX_LATENCY;
                     }
                     calAudioLabel.text = string.Format("LATENCY: {0:0.00}", GameState.Latency);
                 }
