@@ -384,28 +384,28 @@ public static class BattleFunctions {
     /// <summary> Calculate the computer's response based on Stag's generator code. </summary>
     /// <param name="computerInput">Where the computer input is stored to be displayed later</param>
     /// <param name="playerRound">Used for staleness</param>
-    /// <param name="diss">So we can check rand</param>
+    /// <param name="diss">So we can count its filled slots</param>
     /// <param name="previousDiss"></param>
     public static void GenerateComputerResponse(List<ComputerInput> computerInput, int playerRound, char[] diss, List<string> previousDiss) {
         // The list is rebuilt with exactly one entry per slot of diss, in order.
         computerInput.Clear();
-        int rand = 0;
+        int filled = 0;
         bool spammer = false; bool stale = false;
         // diss must hold uppercase A-Z apart from ' ' and '.'. Any other character indexes outside
         // these 26 counters.
         char[] letterCounter = new char[26];
         for (int i = 0; i < diss.Length; i++) {
             if (diss[i] != ' ' && diss[i] != '.') {
-                rand++;
+                filled++;
                 letterCounter[diss[i] - 'A']++;
             }
         }
         // Spam check: at least half the slots are filled and one letter makes up three quarters of
         // them. Integer division, so with 8 filled letters the threshold is 6. Spamming makes the
         // computer copy letters more often and roll better deviations.
-        if (rand >= (diss.Length / 2)) {
+        if (filled >= (diss.Length / 2)) {
             for (int i = 0; i < 26; i++) {
-                if (letterCounter[i] >= (rand * 3 / 4)) {
+                if (letterCounter[i] >= (filled * 3 / 4)) {
                     spammer = true;
                 }
             }
@@ -425,8 +425,8 @@ public static class BattleFunctions {
             // off. A chance at or above 1 always copies.
             float chance = CORRECT_LETTER_CHANCE + GameState.DifficultyModifier;
             if (spammer) chance += 0.5f;
-            if (rand < (diss.Length / 4)) chance -= 0.1f;
-            if (rand <= (diss.Length / 2)) chance -= 0.1f;
+            if (filled < (diss.Length / 4)) chance -= 0.1f;
+            if (filled <= (diss.Length / 2)) chance -= 0.1f;
             if (stale) chance += 0.1f;
             if (diss[i] == ' ' || diss[i] == '.' ) chance -= 0.15f;
             if (Randomizer.RandomDouble(0, 1) <= chance) letter = diss[i];
@@ -459,11 +459,11 @@ public static class BattleFunctions {
             normalCap -= GameState.DifficultyModifier;
             // Sparse input lowers the caps most (quarter filled or less), then half filled, then
             // spam. Only one of these applies. Staleness then lowers them further.
-            if (rand < (diss.Length / 4)) {
+            if (filled < (diss.Length / 4)) {
                 easiestCap -= 0.6f;
                 easierCap -= 0.4f;
                 normalCap -= 0.20f;
-            } else if (rand < (diss.Length / 2)) {
+            } else if (filled < (diss.Length / 2)) {
                 easiestCap -= 0.45f;
                 easierCap -= 0.30f;
                 normalCap -= 0.15f;

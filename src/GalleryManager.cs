@@ -681,8 +681,7 @@ public class GalleryManager : MonoBehaviour
                                         break;
                                 }
                                 currentProfile.SetActive(true);
-                                // 4 is PROFILE_STATE.
-                                galleryState = 4;
+                                galleryState = PROFILE_STATE;
                                 break;
                             //Play Ambience
                             case 1:
