@@ -89,7 +89,7 @@ public class InputDetect : MonoBehaviour {
 
         this.InterestingAxes = (from axis in InputStateExt.AllAxes
                                 where !InputDetect.IsUninteresting(axis)
-                                select axis).ToList<InputCode>();
+                                select axis).ToList();
     }
 
     void Start()

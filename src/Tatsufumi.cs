@@ -142,7 +142,7 @@ public class Tatsufumi : Fighter
         this.cellHeight = CELL_HEIGHT;
 
         // Hook up delegates
-        onAnimationFrameChanged += new System.Action<int>(Tatsufumi_onAnimationFrameChanged);
+        onAnimationFrameChanged += Tatsufumi_onAnimationFrameChanged;
     }
 
     /// <summary>
@@ -690,9 +690,9 @@ public class Tatsufumi : Fighter
     public override void PlayLoseOutro(Fighter opponent)
     {
         doneTalking = false;
-        // 19 - 17 = 2, so this picks defeat0, defeat1 or defeat2. The upper bound is inclusive
-        // here, as the coin flips with RandomInt(0, 1) elsewhere show.
-        int index = Randomizer.RandomInt(0, OUTRO_SOUND_COUNT - 17);
+        // This picks defeat0, defeat1 or defeat2. The upper bound is inclusive here, as the coin
+        // flips with RandomInt(0, 1) elsewhere show.
+        int index = Randomizer.RandomInt(0, 2);
         string file = "event:/Fighters/Tatsufumi/Defeat/defeat" + index;
         UnityEngine.Debug.Log("Fumi - Played Outro " + index + " against " + opponent.Type.ToString() + " (Defeat)");
         ChangeAnimation(AnimationType.LOSE, LoopType.HOLD);
