@@ -120,23 +120,23 @@ public class DTrick : Fighter
 		dtrickAltSprite = Resources.LoadAll<Sprite>("Fighters/Dtrick Alt");
 
 		// The second index is the animation column and must match (int)AnimationType for that
-		// animation: 1 idle, 2 win, 3 diss, 4 walk, 5 lose. In each column, cells 0 to 6 hold
+		// animation: 1 diss, 2 hurt, 3 idle, 4 win, 5 lose. In each column, cells 0 to 6 hold
 		// right-facing frames and cells from 7 hold left-facing ones.
 		spriteRectangles = new Sprite[15, 6];
 		altRectangles = new Sprite[15, 6];
 
-		// Idle animation
+		// Diss animation
 		for (int i = 0; i < 14; ++i)
 		{
 			spriteRectangles[i, 1] = dtrickSprite[i];
 			altRectangles[i, 1] = dtrickAltSprite[i];
 		}
 
-		// Win animation
+		// Hurt animation
 		for (int i = 14; i < 16; ++i)
 		{
 			int index = i - 14;
-			// Win frames go into cells 0 and 7 (1 + 6), one for each facing.
+			// Hurt frames go into cells 0 and 7 (1 + 6), one for each facing.
 			if (index > 0)
 			{
 				index += 6;
@@ -145,7 +145,7 @@ public class DTrick : Fighter
 			altRectangles[index, 2] = dtrickAltSprite[i];
 		}
 
-		// Diss animation
+		// Idle animation
 		for (int i = 16; i < 30; ++i)
 		{
 			int index = i - 16;
@@ -153,11 +153,11 @@ public class DTrick : Fighter
 			altRectangles[index, 3] = dtrickAltSprite[i];
 		}
 
-		// Walk animation
+		// Win animation
 		for (int i = 30; i < 38; ++i)
 		{
 			int index = i - 30;
-			// Walk frames 0 to 3 stay in place and frames 4 to 7 move to cells 7 to 10 (4 + 3 =
+			// Win frames 0 to 3 stay in place and frames 4 to 7 move to cells 7 to 10 (4 + 3 =
 			// 7).
 			if (index > 3)
 			{
